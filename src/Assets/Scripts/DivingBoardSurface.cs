@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DivingBoardSurface : FloorSurface {
+
+	public override bool ItemFitsOnSurface( Bounds itemBounds ) {
+
+		return true; 
+	}
+
+	
+}

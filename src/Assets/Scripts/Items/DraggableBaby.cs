@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Draggablebaby
+public class DraggableBaby : DraggableCharacter {
+
+}
