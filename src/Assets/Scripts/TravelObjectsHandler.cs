@@ -644,10 +644,10 @@ public class TravelObjectsHandler : MonoBehaviour
         itemData.uniqueID = travelObjectData.UniqueID;
         itemData.name = travelObjectData.Name;
 
-        ItemInScene itemInScene = new ItemInScene();
-        itemInScene.itemData = itemData;
-        itemInScene.tod = travelObjectData;
-        AllObjectsInScene.Add(itemData.uniqueID, itemInScene);
+        ItemInScene newItemInScene = new ItemInScene();
+        newItemInScene.itemData = itemData;
+        newItemInScene.tod = travelObjectData;
+        AllObjectsInScene.Add(itemData.uniqueID, newItemInScene);
 
         // Also add unique id:s for children
         foreach (Transform child in newItem.transform)
