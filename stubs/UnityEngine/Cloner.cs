@@ -127,6 +127,20 @@ namespace UnityEngine {
 			return value;
 		}
 
+		// A script stored in a scene or a prefab never holds null in a serialized string, array, list or serializable class.
+		internal static void FillSerializedDefaults(Component c) {
+			if (!(c is MonoBehaviour)) return;
+			for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType) {
+				foreach (FieldInfo field in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
+					if (field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute), false) || !IsSerialized(field) || field.GetValue(c) != null) continue;
+					Type ft = field.FieldType;
+					if (ft == typeof(string)) field.SetValue(c, "");
+					else if (ft.IsArray) field.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (!typeof(Object).IsAssignableFrom(ft) && (ft.IsGenericType || IsSerializableClass(ft))) field.SetValue(c, CreateInstance(ft));
+				}
+			}
+		}
+
 		private static object CreateInstance(Type t) {
 			if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null) return Activator.CreateInstance(t, true);
 			return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);

@@ -52,6 +52,7 @@ namespace UnityEngine {
 		internal static void Attach(GameObject go, Component c) {
 			c.m_GameObject = go;
 			go.m_Components.Add(c);
+			if (go.m_IsTemplate || deferDepth > 0) Cloner.FillSerializedDefaults(c);
 			if (go.m_IsTemplate) return;
 			sceneComponents.Add(c);
 			if (c is MonoBehaviour) behaviours.Add((MonoBehaviour)c);

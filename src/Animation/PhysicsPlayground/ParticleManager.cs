@@ -66,7 +66,7 @@ public class ParticleManager : MonoBehaviour
     /// <summary>
     /// Remove a particle effect on the object after a delay time.
     /// </summary>
-    public static void removeEffect(GameObject go, float delay) {    
+    public static void removeEffect(GameObject go, float delay = 0f) {    
 		
 
         ParticleSystem[] particles = go.GetComponentsInChildren<ParticleSystem>();

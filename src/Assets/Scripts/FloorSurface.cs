@@ -12,6 +12,10 @@ public class FloorSurface : Surface {
       }
   }
   
+  float ItemYPosOnFloor( GeneralItem item ){
+    return item.transform.position.y;
+  }
+  
   // handle rotating our items
   protected override void AddItemToSurface( GeneralItem item, float itemPositionY ){
     

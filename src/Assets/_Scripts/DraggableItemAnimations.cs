@@ -393,7 +393,7 @@ public class DraggableItemAnimations : MonoBehaviour
 			// sort items must be avoided on lake surface at it changes the local position of the item before the surface has been updated in the item.
 			//static order in layer befor animation
 		}
-		item.FinishedFallDownToSurface(targetSurface);
+		item.FinishedFallDownToSurface(targetSurface, false);
 	}
 
 

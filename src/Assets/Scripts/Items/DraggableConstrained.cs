@@ -1,5 +1,4 @@
 using UnityEngine;
-using Holoville.HOTween.Path;
 
 // DraggableConstrained
 // Draggable item that is constrained to start point and given X & Y values

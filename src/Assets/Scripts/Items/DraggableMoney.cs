@@ -1,0 +1,3 @@
+// Money: the only item the cash register takes.
+public class DraggableMoney : DraggableItem {
+}

@@ -1,0 +1,2 @@
+public class LightingEvent : GameEvent {
+}
