@@ -157,7 +157,6 @@ public static class Town {
 		managers.AddComponent<RecipeBank>();
 		managers.AddComponent<StateChangeRecipeBank>();
 		managers.AddComponent<SceneSwitch>().fadeTexture = EngineHost.CreateTexture("Fade", 4, 4);
-		new GameObject("LightManager").AddComponent<LightManager>();
 
 		Transform background = new GameObject("Background").transform;
 		Sprite("Restaurant_Background_1", background, -5.12f, 0f, "Background", 0);
@@ -216,6 +215,9 @@ public static class Town {
 		picker.SidewalkSurface.Sidewalk = picker.Sidewalk;
 		picker.SidewalkSurface.transform.parent = picker.Sidewalk.transform;
 		picker.SidewalkSurface.gameObject.AddComponent<ItemData>().uniqueID = "SidewalkSurface";
+
+		// Last, so that its Start, which tints the room from the lights, runs after theirs, which register them
+		new GameObject("LightManager").AddComponent<LightManager>();
 	}
 
 	// The order Utilities.LayerOrderForPosition gives a thing standing at that y

@@ -171,7 +171,7 @@ public class PersistentData {
             catch (Exception)
             {
                 Debug.LogError("ERROR!! Save file can't be deserialized");
-                loaded = new PersistentData();
+                throw;
             }
             ObjectsOnSidewalk = loaded.ObjectsOnSidewalk;
             SceneDatas = loaded.SceneDatas;

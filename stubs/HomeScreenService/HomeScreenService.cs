@@ -121,6 +121,9 @@ public class HomeScreenService : IDisposable {
 		config["browserType"] = Settings.BrowserType;
 		config["showParentalLock"] = Settings.ShowParentalLock;
 		config["animationType"] = Settings.AnimationType;
+		foreach (string field in Settings.Omitted) {
+			config.Remove(field);
+		}
 		string json = JsonSerializer.Serialize(config);
 		// Cut short, it is no longer JSON.
 		return Settings.MalformedJson ? json.Substring(0, json.Length / 2) : json;

@@ -21,4 +21,7 @@ public class HomeScreenServiceSettings {
 
 	// Serve a configuration that is not valid JSON.
 	public bool MalformedJson = false;
+
+	// The fields left out of the configuration (the button then takes its defaults).
+	public string[] Omitted = new string[0];
 }

@@ -6,8 +6,14 @@ using UnityEngine;
 public static class TBGrowTool {
 	static readonly Dictionary<string, object> superProperties = new Dictionary<string, object>();
 
+	// What it was given, for the host to read: Init's token, distinct id and app name (null before Init),
+	// and every tracked event, oldest first, with the properties it was sent with.
+	public static string[] InitArguments;
+	public static readonly List<KeyValuePair<string, Dictionary<string, object>>> TrackedEvents = new List<KeyValuePair<string, Dictionary<string, object>>>();
+
 	public static void Init(string mixpanelToken, string distinctId, string appName) {
 		Debug.Log("TBGrowTool: Init token \"" + mixpanelToken + "\", distinct id \"" + distinctId + "\", app \"" + appName + "\"");
+		InitArguments = new string[] { mixpanelToken, distinctId, appName };
 	}
 
 	// Sent with every event from now on; an event's own property of the same name wins.
@@ -27,5 +33,6 @@ public static class TBGrowTool {
 			first = false;
 		}
 		Debug.Log(text.Append("}").ToString());
+		TrackedEvents.Add(new KeyValuePair<string, Dictionary<string, object>>(eventName, all));
 	}
 }

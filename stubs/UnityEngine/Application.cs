@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine (Unity 4): application, levels, time, randomness, screen and logging.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine {
@@ -42,9 +43,14 @@ namespace UnityEngine {
 		public static int targetFrameRate = -1;
 		public static ThreadPriority backgroundLoadingPriority = ThreadPriority.BelowNormal;
 
+		internal static NetworkReachability s_InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		internal static readonly List<string> openedURLs = new List<string>();
+
 		internal static void ResetSettings() {
 			targetFrameRate = -1;
 			backgroundLoadingPriority = ThreadPriority.BelowNormal;
+			s_InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			openedURLs.Clear();
 		}
 
 		// Outside a frame the level loads at once; inside one, at the end of that frame.
@@ -86,11 +92,12 @@ namespace UnityEngine {
 			}
 		}
 
-		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+		public static NetworkReachability internetReachability { get { return s_InternetReachability; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 
 		public static void OpenURL(string url) {
 			Debug.Log("Application.OpenURL: " + url);
+			openedURLs.Add(url);
 		}
 	}
 

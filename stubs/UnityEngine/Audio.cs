@@ -31,7 +31,6 @@ namespace UnityEngine {
 		public bool loop;
 		public bool mute;
 		public bool playOnAwake = true;
-		public float volume = 1f;
 		public float pan;
 		public int priority = 128;
 		public float minDistance = 1f;
@@ -39,12 +38,19 @@ namespace UnityEngine {
 		public float dopplerLevel = 1f;
 		public float spread;
 		public AudioRolloffMode rolloffMode = AudioRolloffMode.Logarithmic;
+		[SerializeField] private float m_Volume = 1f;
 		[SerializeField] private float m_Pitch = 1f;
 
 		[NonSerialized] private bool m_Playing;
 		[NonSerialized] private double m_StartTime;
 		[NonSerialized] private float m_StartOffset;
 		[NonSerialized] private float m_Time;
+
+		// Kept between 0 and 1.
+		public float volume {
+			get { return m_Volume; }
+			set { m_Volume = Mathf.Clamp01(value); }
+		}
 
 		public float pitch {
 			get { return m_Pitch; }

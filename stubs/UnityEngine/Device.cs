@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine (Unity 4): the device's own features, which log what they were asked and return defaults.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine {
 
@@ -45,6 +46,9 @@ namespace UnityEngine {
 	}
 
 	public class AndroidJavaObject : IDisposable {
+		// The methods called since the last reset, "class.method", oldest first.
+		internal static readonly List<string> calls = new List<string>();
+
 		private readonly string m_ClassName;
 
 		public AndroidJavaObject(string className, params object[] args) {
@@ -59,34 +63,36 @@ namespace UnityEngine {
 			return ", " + string.Join(", ", parts);
 		}
 
-		// The default of T: an empty string for a string, a new object for an AndroidJavaObject.
-		internal T Default<T>() {
+		// The default of T: an empty string for a string, a new object named after where it came from for an AndroidJavaObject.
+		internal T Default<T>(string source) {
 			if (typeof(T) == typeof(string)) return (T)(object)"";
-			if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject("java.lang.Object");
+			if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(m_ClassName + "." + source);
 			return default(T);
 		}
 
 		public void Call(string methodName, params object[] args) {
 			Debug.Log("AndroidJavaObject(" + m_ClassName + ")." + methodName + "(" + Arguments(args).TrimStart(',', ' ') + ")");
+			calls.Add(m_ClassName + "." + methodName);
 		}
 
 		public T Call<T>(string methodName, params object[] args) {
 			Call(methodName, args);
-			return Default<T>();
+			return Default<T>(methodName + "()");
 		}
 
 		public void CallStatic(string methodName, params object[] args) {
 			Debug.Log("AndroidJavaObject(" + m_ClassName + ")." + methodName + "(" + Arguments(args).TrimStart(',', ' ') + ") [static]");
+			calls.Add(m_ClassName + "." + methodName);
 		}
 
 		public T CallStatic<T>(string methodName, params object[] args) {
 			CallStatic(methodName, args);
-			return Default<T>();
+			return Default<T>(methodName + "()");
 		}
 
 		public T GetStatic<T>(string fieldName) {
 			Debug.Log("AndroidJavaObject(" + m_ClassName + ").GetStatic(" + fieldName + ")");
-			return Default<T>();
+			return Default<T>(fieldName);
 		}
 
 		// Nothing native is held.

@@ -31,6 +31,19 @@ namespace UnityEngine {
 			Random.seed = seed;
 		}
 
+		// Application.internetReachability; reachable over the local network after a reset.
+		public static void SetInternetReachability(NetworkReachability reachability) {
+			Application.s_InternetReachability = reachability;
+		}
+
+		// What the device was asked since the last reset, oldest first: the URLs given to Application.OpenURL,
+		// and the Java methods called through AndroidJavaObject as "class.method".
+		public static string[] OpenedURLs { get { return Application.openedURLs.ToArray(); } }
+		public static string[] JavaCalls { get { return AndroidJavaObject.calls.ToArray(); } }
+
+		// What the last frame's OnGUI calls drew.
+		public static GUIDrawing[] GUIDrawn { get { return GUI.drawn.ToArray(); } }
+
 		// A blank sprite, size in world units (100 pixels per unit), pivot at its centre.
 		public static Sprite CreateSprite(string name, float width, float height) {
 			Texture2D texture = CreateTexture(name, Mathf.RoundToInt(width * 100f), Mathf.RoundToInt(height * 100f));
@@ -106,5 +119,20 @@ namespace UnityEngine {
 		public static void MouseDown(Vector2 screenPos) { Input.QueueMouse(Input.HostEvent.Down, screenPos); }
 		public static void MouseMove(Vector2 screenPos) { Input.QueueMouse(Input.HostEvent.Move, screenPos); }
 		public static void MouseUp(Vector2 screenPos) { Input.QueueMouse(Input.HostEvent.Up, screenPos); }
+	}
+
+	// One GUI.DrawTexture call: where (GUI pixels, origin at the top left), what, and with GUI.color and GUI.depth.
+	public struct GUIDrawing {
+		public readonly Rect position;
+		public readonly Texture image;
+		public readonly Color color;
+		public readonly int depth;
+
+		internal GUIDrawing(Rect position, Texture image, Color color, int depth) {
+			this.position = position;
+			this.image = image;
+			this.color = color;
+			this.depth = depth;
+		}
 	}
 }

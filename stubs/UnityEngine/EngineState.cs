@@ -427,6 +427,7 @@ namespace UnityEngine {
 				Coroutines.ResumeFrame();
 				SendToStarted("LateUpdate");
 				Coroutines.ResumeEndOfFrame();
+				GUI.drawn.Clear();
 				foreach (MonoBehaviour b in behaviours.ToArray()) {
 					if (b.m_EnableCalled && !b.m_Destroyed) Messages.Send(b, "OnGUI");
 				}
@@ -477,8 +478,10 @@ namespace UnityEngine {
 			PlayerPrefs.Clear();
 			Input.Clear();
 			Application.ResetSettings();
+			AndroidJavaObject.calls.Clear();
 			GUI.color = Color.white;
 			GUI.depth = 0;
+			GUI.drawn.Clear();
 		}
 	}
 

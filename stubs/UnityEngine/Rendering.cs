@@ -137,8 +137,10 @@ namespace UnityEngine {
 
 		public Shader shader;
 
+		// Named after its shader, as in Unity.
 		public Material(Shader shader) {
 			this.shader = shader;
+			if (shader != null) name = shader.name;
 			colors["_Color"] = Color.white;
 		}
 
@@ -242,12 +244,15 @@ namespace UnityEngine {
 		}
 	}
 
-	// Immediate-mode GUI: holds its state; draws nothing.
+	// Immediate-mode GUI: holds its state; draws nothing, but keeps what the last frame's OnGUI calls drew.
 	public static class GUI {
 		public static Color color = Color.white;
 		public static int depth;
 
+		internal static readonly List<GUIDrawing> drawn = new List<GUIDrawing>();
+
 		public static void DrawTexture(Rect position, Texture image) {
+			drawn.Add(new GUIDrawing(position, image, color, depth));
 		}
 	}
 }

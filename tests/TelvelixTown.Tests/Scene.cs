@@ -29,16 +29,13 @@ public static partial class Scene {
 	// Runs the frames the room needs to settle (initial sorting after 0.2 s).
 	public static void Room(Action build, string level = "Restaurant") {
 		Reset();
-		EngineHost.RegisterLevel(level, () => {
-			BuildRoom();
-			if (build != null) build();
-		});
+		EngineHost.RegisterLevel(level, () => BuildRoom(build));
 		Application.LoadLevel(level);
 		EngineHost.Run(0.5f);
 	}
 
-	// What every room holds.
-	public static void BuildRoom() {
+	// What every room holds; build adds the rest before the LightManager.
+	public static void BuildRoom(Action build = null) {
 		GameObject camera = new GameObject("Main Camera");
 		camera.tag = "MainCamera";
 		camera.transform.position = new Vector3(0f, 0f, -10f);
@@ -54,7 +51,6 @@ public static partial class Scene {
 		managers.AddComponent<TravelObjectsHandler>();
 		managers.AddComponent<RecipeBank>();
 		managers.AddComponent<StateChangeRecipeBank>();
-		new GameObject("LightManager").AddComponent<LightManager>();
 
 		GameObject background = new GameObject("Background");
 		Sprite(background.transform, "Background", 0f, 0f, 20.48f, ScreenHeight / 100f);
@@ -63,6 +59,9 @@ public static partial class Scene {
 		Surface<FloorSurface>("FloorSurfaceBottom", surfaces.transform, 0f, -3.2f, 20f, 1.2f);
 		new GameObject("Characters");
 		new GameObject("LooseItems");
+		if (build != null) build();
+		// Last, so that its Start, which tints the room from the lights, runs after theirs, which register them
+		new GameObject("LightManager").AddComponent<LightManager>();
 	}
 
 	// A child sprite with a blank sprite of that size.

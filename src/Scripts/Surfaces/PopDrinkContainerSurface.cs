@@ -25,7 +25,8 @@ public class PopDrinkContainerSurface : DrinkContainerSurface
 	{
 		base.EmptyDrinkItem (shouldRotate);
 
-		LoadEmptySprite();
+		if(numberOfDrinkServings == 0)
+			LoadEmptySprite();
 	}
 
 	void LoadEmptySprite()

@@ -6,8 +6,9 @@ public static class ColliderTools {
 
 	public static void AdjustCollidersMinSize() {
 		foreach(GeneralItem item in Object.FindObjectsOfType<GeneralItem>()) {
+			// an item that is also a surface keeps its collider: its top is where things rest on it
 			BoxCollider2D collider = item.GetComponent<BoxCollider2D>();
-			if(collider != null) {
+			if(collider != null && item.GetComponent<Surface>() == null) {
 				collider.SetMinSizeForCollider();
 				item.InvalidateBounds();
 			}

@@ -106,7 +106,7 @@ public class StartScreenCharacters : MonoBehaviour
 			waitingList.Remove (character);
 			
 			Vector3 randomOffset = Vector3.right * UnityEngine.Random.Range (-0.5f, 0.5f);
-			character.transform.position = targetPosition + randomOffset;
+			character.transform.localPosition = targetPosition + randomOffset;
 
 			StartCharacter (character);
 

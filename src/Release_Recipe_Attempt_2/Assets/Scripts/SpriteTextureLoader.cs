@@ -22,7 +22,9 @@ public class SpriteTextureLoader : MonoBehaviour {
 		if(string.IsNullOrEmpty(suffix)) {
 			suffix = Utilities.Instance.TextureSuffix();
 		}
-		Sprite sprite = GetSprite(ResolvedPath(), spriteName);
+		// kept resolved: StateChange reads the texture set from the path
+		spritePath = ResolvedPath();
+		Sprite sprite = GetSprite(spritePath, spriteName);
 		if(sprite == null) {
 			return false;
 		}
@@ -66,11 +68,9 @@ public class SpriteTextureLoader : MonoBehaviour {
 		spriteRenderer.sharedMaterial = material;
 	}
 
-	// path is resolved already: an atlas, or a folder ending in "/". Null when the sprite is not there.
+	// path is resolved already: an atlas, or a folder ending in "/" whose sprites and atlases are searched.
+	// Null when the sprite is not there.
 	public static Sprite GetSprite(string path, string spriteName) {
-		if(path.EndsWith("/")) {
-			return Resources.Load<Sprite>(path + spriteName);
-		}
 		foreach(Sprite sprite in Resources.LoadAll<Sprite>(path)) {
 			if(sprite.name == spriteName) {
 				return sprite;
