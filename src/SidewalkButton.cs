@@ -48,6 +48,7 @@ public class SidewalkButton : MonoBehaviour, IInputReceiver {
 		SetPushed(true);
 	}
 
+	// the button stays pushed while the finger moves
 	public void DragMoved(Vector2 position, float deltaTime, int fingerId) {
 	}
 

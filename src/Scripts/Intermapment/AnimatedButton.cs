@@ -27,7 +27,7 @@ public class AnimatedButton : MonoBehaviour, IInputReceiver {
 		OnTapped();
 	}
 
-	// The button's action.
+	// The button's action; a plain button has none.
 	protected virtual void OnTapped () {
 	}
 
@@ -76,6 +76,7 @@ public class AnimatedButton : MonoBehaviour, IInputReceiver {
 		gameObject.SetActive(false);
 	}
 
+	// A button is only tapped: drags go only to receivers that can be dragged.
 	public void DragStarted (Vector2 position, int fingerId) {
 	}
 

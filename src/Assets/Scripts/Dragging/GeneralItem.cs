@@ -42,8 +42,12 @@ public class GeneralItem : MonoBehaviour {
 		if (sprite == null) {
 			sprite = GetComponent<SpriteRenderer>();
 		}
-		animatedSprite = GetComponent<AnimatedSprite>();
-		lightSource = GetComponent<LightSource>();
+		if (animatedSprite == null) {
+			animatedSprite = GetComponent<AnimatedSprite>();
+		}
+		if (lightSource == null) {
+			lightSource = GetComponent<LightSource>();
+		}
 	}
 
 	private void OnDestroy() {
