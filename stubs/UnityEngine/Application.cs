@@ -9,9 +9,6 @@ namespace UnityEngine {
 		OSXEditor = 0,
 		OSXPlayer = 1,
 		WindowsPlayer = 2,
-		WindowsEditor = 7,
-		IPhonePlayer = 8,
-		Android = 11,
 		LinuxPlayer = 13
 	}
 
@@ -22,19 +19,12 @@ namespace UnityEngine {
 	}
 
 	public enum ThreadPriority {
-		Low = 0,
 		BelowNormal = 1,
-		Normal = 2,
-		High = 4
+		Normal = 2
 	}
 
 	public enum SystemLanguage {
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch,
-		English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic,
-		Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian,
-		Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese,
-		Unknown,
-		Hungarian = Hugarian
+		English
 	}
 
 	public static class Application {
@@ -148,13 +138,7 @@ namespace UnityEngine {
 		public static void LogError(object message) { Write("Error: ", message); }
 		public static void LogException(Exception exception) { Write("Exception: ", exception); }
 
-		public static void DrawLine(Vector3 start, Vector3 end) {
-		}
-
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) {
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) {
 		}
 
 		private static void Write(string prefix, object message) {
@@ -163,13 +147,7 @@ namespace UnityEngine {
 	}
 
 	public class UnityException : Exception {
-		public UnityException() {
-		}
-
 		public UnityException(string message) : base(message) {
-		}
-
-		public UnityException(string message, Exception innerException) : base(message, innerException) {
 		}
 	}
 }

@@ -5,8 +5,7 @@ namespace UnityEngine {
 
 	public enum AudioRolloffMode {
 		Logarithmic = 0,
-		Linear = 1,
-		Custom = 2
+		Linear = 1
 	}
 
 	// A silent clip: a name, a length and no samples.
@@ -29,7 +28,6 @@ namespace UnityEngine {
 	public sealed class AudioSource : Behaviour {
 		public AudioClip clip;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 		public float pan;
 		public int priority = 128;

@@ -19,18 +19,14 @@ namespace UnityEngine {
 		}
 
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
-		public Component GetComponentInChildren(Type type) { return m_GameObject.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 
 		public Renderer renderer { get { return m_GameObject.renderer; } }
 		public AudioSource audio { get { return m_GameObject.audio; } }
 		public Collider2D collider2D { get { return m_GameObject.collider2D; } }
-		public GUITexture guiTexture { get { return m_GameObject.guiTexture; } }
 
 		// Engine-side reactions of built-in components to their life cycle.
 		internal virtual void EngineEnable() {

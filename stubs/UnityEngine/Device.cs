@@ -5,16 +5,10 @@ using System.Collections.Generic;
 namespace UnityEngine {
 
 	public enum FullScreenMovieControlMode {
-		Full = 0,
-		Minimal = 1,
-		CancelOnInput = 2,
-		Hidden = 3
+		CancelOnInput = 2
 	}
 
 	public enum FullScreenMovieScalingMode {
-		None = 0,
-		AspectFit = 1,
-		AspectFill = 2,
 		Fill = 3
 	}
 
@@ -83,11 +77,6 @@ namespace UnityEngine {
 		public void CallStatic(string methodName, params object[] args) {
 			Debug.Log("AndroidJavaObject(" + m_ClassName + ")." + methodName + "(" + Arguments(args).TrimStart(',', ' ') + ") [static]");
 			calls.Add(m_ClassName + "." + methodName);
-		}
-
-		public T CallStatic<T>(string methodName, params object[] args) {
-			CallStatic(methodName, args);
-			return Default<T>(methodName + "()");
 		}
 
 		public T GetStatic<T>(string fieldName) {

@@ -59,7 +59,7 @@ namespace UnityEngine {
 			if (componentType == typeof(Transform)) return null;
 			foreach (object attribute in componentType.GetCustomAttributes(typeof(RequireComponent), true)) {
 				RequireComponent require = (RequireComponent)attribute;
-				foreach (Type required in new Type[] { require.m_Type0, require.m_Type1, require.m_Type2 }) {
+				foreach (Type required in new Type[] { require.m_Type0 }) {
 					if (required != null && GetComponent(required) == null) AddComponent(required);
 				}
 			}

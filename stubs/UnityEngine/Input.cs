@@ -14,12 +14,10 @@ namespace UnityEngine {
 	public struct Touch {
 		internal int m_FingerId;
 		internal Vector2 m_Position;
-		internal Vector2 m_PositionDelta;
 		internal TouchPhase m_Phase;
 
 		public int fingerId { get { return m_FingerId; } }
 		public Vector2 position { get { return m_Position; } }
-		public Vector2 deltaPosition { get { return m_PositionDelta; } }
 		public TouchPhase phase { get { return m_Phase; } }
 	}
 
@@ -131,7 +129,6 @@ namespace UnityEngine {
 				Touch t = new Touch();
 				t.m_FingerId = f.id;
 				t.m_Position = f.position;
-				t.m_PositionDelta = f.delta;
 				t.m_Phase = f.phase;
 				current.Add(t);
 			}

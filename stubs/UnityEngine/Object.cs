@@ -52,10 +52,6 @@ namespace UnityEngine {
 			return Cloner.Instantiate(original, null, null);
 		}
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-			return Cloner.Instantiate(original, position, rotation);
-		}
-
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 
 		public static void Destroy(Object obj, float t) {

@@ -20,8 +20,6 @@ namespace UnityEngine {
 		[NonSerialized] private double m_EmitCarry;
 		[NonSerialized] private readonly List<double> m_Deaths = new List<double>();
 
-		public float duration { get { return m_Duration; } }
-
 		public bool isPlaying {
 			get {
 				Advance();
@@ -71,8 +69,6 @@ namespace UnityEngine {
 			Advance();
 			for (int i = 0; i < count; i++) m_Deaths.Add(EngineState.time + startLifetime);
 		}
-
-		public void Simulate(float t) { Simulate(t, true, true); }
 
 		public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
 

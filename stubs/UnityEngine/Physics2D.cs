@@ -77,7 +77,6 @@ namespace UnityEngine {
 		public Collider2D collider { get { return m_Collider; } }
 		public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
 		public Vector2 point { get { return m_Point; } }
-		public float distance { get { return m_Distance; } }
 
 		public static implicit operator bool(RaycastHit2D hit) { return hit.m_Collider != null; }
 	}

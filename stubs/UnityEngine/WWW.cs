@@ -36,8 +36,6 @@ namespace UnityEngine {
 			m_Download.Wait();
 		}
 
-		public bool isDone { get { return m_Download.IsCompleted; } }
-
 		// Null on success.
 		public string error {
 			get {
