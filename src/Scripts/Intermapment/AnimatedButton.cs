@@ -9,7 +9,7 @@ public class AnimatedButton : MonoBehaviour, IInputReceiver {
 	public float fadeAwayTime = 0.3f;
 
 	protected bool hasBeenTapped = false;
-	protected Vector3 originalScale;
+	private Vector3 originalScale;
 
 	private SpriteRenderer spriteRenderer;
 	private bool isFadingAway = false;
@@ -38,12 +38,17 @@ public class AnimatedButton : MonoBehaviour, IInputReceiver {
 	}
 
 	private IEnumerator Press () {
+		return Pulse(pressScale, pressTime);
+	}
+
+	// Scales the button to scale and back over time.
+	protected IEnumerator Pulse (float scale, float time) {
 		float timer = 0f;
-		while (timer < pressTime) {
+		while (timer < time) {
 			yield return null;
 			timer += Time.deltaTime;
-			float press = Mathf.Sin(Mathf.Clamp01(timer / pressTime) * 180f * Mathf.Deg2Rad);
-			transform.localScale = originalScale * Mathf.Lerp(1f, pressScale, press);
+			float pulse = Mathf.Sin(Mathf.Clamp01(timer / time) * 180f * Mathf.Deg2Rad);
+			transform.localScale = originalScale * Mathf.Lerp(1f, scale, pulse);
 		}
 		transform.localScale = originalScale;
 	}

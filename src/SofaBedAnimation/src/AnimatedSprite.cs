@@ -24,11 +24,6 @@ public class AnimatedSprite : BaseToggleSprite {
 		spriteRenderer = GetComponent<SpriteRenderer>();
 	}
 
-	public override void Start() {
-		spriteRenderer = GetComponent<SpriteRenderer>();
-		base.Start();
-	}
-
 	private void Update() {
 		if(direction == 0) {
 			return;

@@ -16,14 +16,7 @@ public class PlayGame : AnimatedButton {
 	}
 
 	private IEnumerator DoBounce () {
-		float timer = 0f;
-		while (timer < bounceTime) {
-			yield return null;
-			timer += Time.deltaTime;
-			float bounce = Mathf.Sin(Mathf.Clamp01(timer / bounceTime) * 180f * Mathf.Deg2Rad);
-			transform.localScale = originalScale * Mathf.Lerp(1f, bounceScale, bounce);
-		}
-		transform.localScale = originalScale;
+		return Pulse(bounceScale, bounceTime);
 	}
 
 	protected override void OnTapped () {
