@@ -4,7 +4,8 @@ using System.Globalization;
 using System.IO;
 using UnityEngine;
 
-// Starts the game on the engine stand-in: loads the restaurant, then plays the commands read from standard input
+// Starts the game on the engine stand-in: loads the first scene, the intro, which goes on to the start screen,
+// then plays the commands read from standard input
 // with a finger on the screen and engine frames. The game's log goes to standard error.
 public static class Program {
 	private const string Usage = "commands: drag NAME X Y, tap NAME, wait SECONDS, show, quit";
@@ -30,10 +31,11 @@ public static class Program {
 		EngineHost.SetScreen(Town.ScreenWidth, Town.ScreenHeight, Town.Dpi);
 		EngineHost.SetPersistentDataPath(dataPath);
 		Town.Register();
-		Application.LoadLevel("Restaurant");
+		Application.LoadLevel("Intro");
 		EngineHost.Run(SettleTime);
 
-		Console.WriteLine("Telvelix Town, " + Application.loadedLevelName + " (saved in " + dataPath + ")");
+		string level = Application.loadedLevelName;
+		Console.WriteLine("Telvelix Town, " + level + " (saved in " + dataPath + ")");
 		Console.WriteLine(Usage);
 		string line;
 		while ((line = Console.ReadLine()) != null) {
@@ -48,6 +50,10 @@ public static class Program {
 				break;
 			}
 			Command(words);
+			if (Application.loadedLevelName != level) {
+				level = Application.loadedLevelName;
+				Console.WriteLine("Telvelix Town, " + level);
+			}
 		}
 
 		EngineHost.Quit();
@@ -91,8 +97,10 @@ public static class Program {
 		return float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 	}
 
-	// A finger on the object: dragged to the world point, or a tap when there is none; then the object's state
+	// A finger on the object: dragged to the world point, or a tap when there is none; then the object's state,
+	// unless it took the player to another level
 	private static void Act(string name, Vector3? to) {
+		string level = Application.loadedLevelName;
 		GameObject go = GameObject.Find(name);
 		if (go == null) {
 			Console.WriteLine("error: no object named " + name);
@@ -118,7 +126,9 @@ public static class Program {
 		EngineHost.TouchUp(FingerId, end);
 		EngineHost.Run(SettleTime);
 
-		Console.WriteLine(go != null && go.activeInHierarchy ? Describe(go) : name + " is gone");
+		if (Application.loadedLevelName == level) {
+			Console.WriteLine(go != null && go.activeInHierarchy ? Describe(go) : name + " is gone");
+		}
 	}
 
 	// The middle of what the player sees of it: an item's visual centre, else its collider's

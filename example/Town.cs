@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // The host's part of the game: the assets the scripts load (blank sprites, silent clips, prefab templates)
-// and the scenes "Restaurant" and "Map", built as the real scenes hold their objects.
+// and the scenes "Intro", "StartScreen", "Map" and "Restaurant", built as the real scenes hold their objects.
 public static class Town {
 	public const int ScreenWidth = 1024;
 	public const int ScreenHeight = 768;
@@ -16,6 +16,8 @@ public static class Town {
 		"Anton", "Baby", "Bebis", "Beric", "Bo", "Dohanna", "Fanna", "Gomez", "Havanna", "Kalinka", "Kenta", "LilRiff",
 		"Maki", "Mick", "MrWiz", "Nebula", "Nova", "StikkFigga", "Toppy", "Vera", "WoaMiao", "Pablo", "Mia", "Hisa"
 	};
+	// A few of them parade on the start screen
+	private static readonly string[] Parade = { "Anton", "Bo", "Fanna", "Gomez", "Maki", "Vera" };
 	// The robots wear their hats on the body
 	private static readonly string[] Headless = { "MrWiz", "StikkFigga", "WoaMiao" };
 	private static readonly string[][] HatAtlases = {
@@ -32,10 +34,15 @@ public static class Town {
 		"fart1", "fart2", "fart3", "fart4", "fart5", "fart6", "mapSelectLocation"
 	};
 
+	// The restaurant's loose items travel as these prefabs
+	private const string ItemPrefabs = "Prefabs/Restaurant/Items/";
+
 	private static Dictionary<string, Sprite> sprites = new Dictionary<string, Sprite>();
 
 	public static void Register() {
 		RegisterAssets();
+		EngineHost.RegisterLevel("Intro", BuildIntro);
+		EngineHost.RegisterLevel("StartScreen", BuildStartScreen);
 		EngineHost.RegisterLevel("Restaurant", BuildRestaurant);
 		EngineHost.RegisterLevel("Map", BuildMap);
 	}
@@ -59,6 +66,11 @@ public static class Town {
 		Art(items, "Lamp", 0.5f, 1f);
 		Art(items, "FryingPan", 1f, 0.3f);
 		Art("Graphics/Food/Items_" + Suffix + "/Food_1", "ChickenBurger", 0.8f, 0.6f);
+
+		string startScreen = "Graphics/StartScreen/" + Suffix + "/StartScreen";
+		Art(startScreen, "CharacterShadow", 1f, 0.3f);
+		Art(startScreen, "PlayButton", 1.6f, 1.6f);
+		Art(startScreen, "Logo", 6f, 2f);
 
 		foreach (string[] atlas in HatAtlases) {
 			for (int i = 1; i < atlas.Length; i++) {
@@ -111,6 +123,15 @@ public static class Town {
 			}
 		}
 
+		ItemPrefab<DraggableItem>("Chicken", chicken => {
+			chicken.isEdible = true;
+			chicken.audioType = GeneralItem.AudioType.wet;
+		});
+		ItemPrefab<DraggableItem>("Bun", bun => bun.isEdible = true);
+		ItemPrefab<DraggableItem>("Cup", cup => cup.audioType = GeneralItem.AudioType.light);
+		ItemPrefab<DraggableItem>("Lamp", lamp => lamp.gameObject.AddComponent<LightSource>().currentBrightness = 0f);
+		ItemPrefab<DraggableContainer>("FryingPan", pan => pan.gameObject.AddComponent<FryingContainerSurface>().canCookFood = true);
+
 		EngineHost.CreatePrefab("Prefabs/Food/ChickenBurger", root => {
 			root.AddComponent<SpriteRenderer>().sprite = sprites["ChickenBurger"];
 			root.GetComponent<SpriteRenderer>().sortingLayerName = "Items";
@@ -126,6 +147,8 @@ public static class Town {
 			Particles(crumbs);
 		});
 		EngineHost.CreatePrefab("Prefabs/Effects/FoodTransformParticles", root => Particles(root));
+
+		EngineHost.CreatePrefab("Prefabs/Other/CharacterShadow", root => root.AddComponent<SpriteRenderer>().sortingLayerName = "Items");
 	}
 
 	// A blank sprite served from a folder (path ends in "/") or as one of an atlas's sprites
@@ -135,10 +158,59 @@ public static class Town {
 		sprites[name] = sprite;
 	}
 
+	// A loose item of the restaurant as the prefab it travels as; its sprite is loaded where it arrives
+	private static void ItemPrefab<T>(string name, System.Action<T> setup) where T : DraggableItem {
+		EngineHost.CreatePrefab(ItemPrefabs + name, root => {
+			root.AddComponent<SpriteRenderer>().sortingLayerName = "Items";
+			root.AddComponent<BoxCollider2D>().size = sprites[name].bounds.size;
+			setup(root.AddComponent<T>());
+		});
+	}
+
 	private static void Particles(GameObject go) {
 		ParticleSystem particles = go.AddComponent<ParticleSystem>();
 		particles.loop = false;
 		particles.playOnAwake = false;
+	}
+
+	// ***************** THE INTRO AND THE START SCREEN *****************
+
+	// The first scene: a white screen while the intro movie plays
+	private static void BuildIntro() {
+		MainCamera();
+		new GameObject("Intro").AddComponent<Intro>().white = EngineHost.CreateTexture("White", 4, 4);
+	}
+
+	// The title: some of the town's characters walk along their shadows' line below the logo and the play button
+	private static void BuildStartScreen() {
+		MainCamera().transform.position = new Vector3(0f, -3f, -10f);
+		new GameObject("Room");
+		GameObject managers = new GameObject("Managers");
+		managers.AddComponent<InputManager>();
+		managers.AddComponent<AudioManager>();
+
+		new GameObject("Shadows");
+		GameObject parade = new GameObject("Characters");
+		parade.transform.position = new Vector3(0f, -5.95f, 0f);
+		foreach (string name in Parade) {
+			GameObject character = new GameObject(name);
+			character.transform.parent = parade.transform;
+			Character(character, name);
+		}
+		parade.AddComponent<StartScreenCharacters>();
+
+		SpriteRenderer logo = Sprite("Logo", null, 0f, -0.6f, "Items", 20);
+		SpriteRenderer play = Sprite("PlayButton", null, 0f, -2.8f, "Items", 20);
+		play.gameObject.AddComponent<BoxCollider2D>().size = play.sprite.bounds.size;
+
+		GameObject music = new GameObject("TitleMusic");
+		AudioSource source = music.AddComponent<AudioSource>();
+		source.clip = EngineHost.CreateClip("titleMusic", 16f);
+		source.loop = true;
+		source.playOnAwake = false;
+		TitleMusic title = music.AddComponent<TitleMusic>();
+		title.playGameButton = play.gameObject.AddComponent<PlayGame>();
+		title.logo = logo.gameObject.AddComponent<BeatSway>();
 	}
 
 	// ***************** THE RESTAURANT *****************
@@ -193,16 +265,12 @@ public static class Town {
 
 		// Loose items fall to the surface below them when the room starts
 		Transform looseItems = new GameObject("LooseItems").transform;
-		DraggableItem chicken = Item<DraggableItem>("Chicken", looseItems, -2.8f, -2f);
-		chicken.isEdible = true;
-		chicken.audioType = GeneralItem.AudioType.wet;
-		Item<DraggableItem>("Bun", looseItems, -2.8f, 1.4f).isEdible = true;
-		Item<DraggableItem>("Cup", looseItems, -3.9f, 1.4f).audioType = GeneralItem.AudioType.light;
-		Item<DraggableItem>("Lamp", looseItems, 2.6f, -0.6f).gameObject.AddComponent<LightSource>().currentBrightness = 0f;
-		DraggableContainer pan = Item<DraggableContainer>("FryingPan", looseItems, -1.3f, -0.9f);
-		pan.gameObject.AddComponent<FryingContainerSurface>().canCookFood = true;
-		DraggableHat hat = Item<DraggableHat>("Cylinder_Hat", looseItems, 1.8f, -0.9f, "Graphics/Accessories/Hats_SUFFIX/Hats_1");
-		hat.gameObject.AddComponent<HatSurface>();
+		Item("Chicken", looseItems, -2.8f, -2f);
+		Item("Bun", looseItems, -2.8f, 1.4f);
+		Item("Cup", looseItems, -3.9f, 1.4f);
+		Item("Lamp", looseItems, 2.6f, -0.6f);
+		Item("FryingPan", looseItems, -1.3f, -0.9f);
+		Item("Cylinder_Hat", looseItems, 1.8f, -0.9f, "Prefabs/Accessories/", "Graphics/Accessories/Hats_SUFFIX/Hats_1");
 
 		// Below the room: the sidewalk that carries the characters between the rooms
 		CharacterPickerArea picker = new GameObject("CharacterPickerArea").AddComponent<CharacterPickerArea>();
@@ -254,20 +322,16 @@ public static class Town {
 		return go.AddComponent<T>();
 	}
 
-	// An item whose sprite is loaded from its folder or atlas, with its collider and its save data
-	private static T Item<T>(string name, Transform parent, float x, float y, string texturePath = "Graphics/Restaurant/Items_SUFFIX/") where T : DraggableItem {
-		GameObject go = new GameObject(name);
+	// An item placed from the prefab it travels as, its sprite loaded from its folder or atlas, with its save data
+	private static void Item(string name, Transform parent, float x, float y, string prefabs = ItemPrefabs, string texturePath = "Graphics/Restaurant/Items_SUFFIX/") {
+		GameObject go = (GameObject)Object.Instantiate(Resources.Load(prefabs + name));
+		go.name = name;
 		go.transform.parent = parent;
 		go.transform.position = new Vector3(x, y, 0f);
-		SpriteRenderer renderer = go.AddComponent<SpriteRenderer>();
-		renderer.sortingLayerName = "Items";
 		SpriteTextureLoader loader = go.AddComponent<SpriteTextureLoader>();
 		loader.spritePath = texturePath;
 		loader.spriteName = name;
-		go.AddComponent<BoxCollider2D>().size = sprites[name].bounds.size;
-		T item = go.AddComponent<T>();
-		SaveData(go, "Restaurant_" + name, texturePath, string.Empty);
-		return item;
+		SaveData(go, "Restaurant_" + name, texturePath, prefabs + name);
 	}
 
 	private static void SaveData(GameObject go, string uniqueID, string texturePath, string prefabPath) {
@@ -309,7 +373,11 @@ public static class Town {
 		Arm(armLeft, pivots, "Pivot_Left");
 		Arm(armRight, pivots, "Pivot_Right");
 
-		root.AddComponent<DraggableCharacter>();
+		if (name == "Baby") {
+			root.AddComponent<DraggableBaby>();
+		} else {
+			root.AddComponent<DraggableCharacter>();
+		}
 		root.AddComponent<Character>();
 		root.AddComponent<EyeBlink>().OpenEyesSpriteRenderer = face;
 	}
