@@ -80,6 +80,22 @@ public class KitTests {
 		}
 	}
 
+	// A malformed reply is not kept: the next scene asks again and shows the real button.
+	[Fact]
+	public void AfterAMalformedReplyTheNextSceneAsksAgain() {
+		using (HomeScreenService service = Scene.Service(s => s.MalformedJson = true)) {
+			Scene.HomeScreen(service);
+			TBHomeScreenButton.Show();
+			Scene.Wait(0.2f);
+			service.Settings.MalformedJson = false;
+			EngineHost.LoadScene("Map", () => new GameObject("HomeScreenButton").AddComponent<TBHomeScreenButton>().HomeScreenButtonServiceBaseURL = service.BaseURL);
+			Scene.Wait(0.2f);
+			Assert.Equal(new[] { "/v2/button", "/v2/button", "/v2/button/image.png" }, service.Requests.Select(r => r.Path));
+			Assert.Equal(new Rect(10f, 10f, 64f, 64f), Scene.HomeButton().pixelInset);
+			Assert.Equal(64, Scene.HomeButton().texture.width);
+		}
+	}
+
 	// SetButtonVisibility: shown when network, setting and Show() allow; hidden when any goes; shown again without reloading.
 	[Fact]
 	public void ButtonShowsOnlyWithNetworkSettingAndShow() {

@@ -209,6 +209,7 @@ public class TBHomeScreenButton : MonoBehaviour
 		catch (Exception e)
 		{
 			Debug.Log("TBHomeScreenButtonLoader: Error parsing JSON response: " + e);
+			cachedParams = null;
 		}
 	}
 	
