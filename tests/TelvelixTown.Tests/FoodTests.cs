@@ -3,14 +3,14 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Combining by recipe, frying, StateChange sprites, the coffee maker and the fish-radio disco.
+// Combining by recipe, frying, StateChange sprites and the coffee maker.
 public class FoodTests {
 	static TabletopSurface table;
 
 	// A room with a counter (a table at y 0.2) and what the kitchen loads.
 	static void Counter(System.Action build) {
 		Scene.Room(() => {
-			Scene.Kitchen("ChickenWrap@Food_1", "FishSushi@Food_1", "FishTaco@Food_1");
+			Scene.Kitchen("ChickenWrap@Food_1", "FishSushi@Food_1");
 			table = Scene.Surface<TabletopSurface>("Table", null, 2f, 0f, 6f, 0.4f);
 			build();
 		});
@@ -147,33 +147,5 @@ public class FoodTests {
 		Scene.PickUp(pot);
 		Assert.Empty(Scene.SoundsOn(maker));
 		Scene.LetGo();
-	}
-
-	[Theory]
-	[InlineData(false)]
-	[InlineData(true)]
-	public void FishMadeInAPanWithTheRadioStartsTheDisco(bool radioWasOn) {
-		DraggableItem tortillas = null, fish = null, radio = null;
-		LightSource lamp = null;
-		Counter(() => {
-			Transform pan = Scene.Pan("Pan", 2f, 0.35f, true).transform;
-			fish = Scene.Food("Fish", 1.7f, 0.5f, 0.6f, 0.3f, pan);
-			radio = Scene.Loaded(Scene.Item("Radio", 2.4f, 0.5f, 0.4f, 0.3f, pan), 0.4f, 0.3f);
-			ToggleRadio toggle = radio.gameObject.AddComponent<ToggleRadio>();
-			toggle.musicName = "radioMusic";
-			toggle.hasBeenToggled = radioWasOn;
-			Scene.AddClip("radioMusic", 10f);
-			tortillas = Scene.Food("Tortillas", -3f, -2.9f);
-			lamp = Scene.Item("Lamp", -6f, -2.5f, 0.6f, 1.2f).gameObject.AddComponent<LightSource>();
-		});
-		Scene.Carry(tortillas, fish.transform.position, 0.5f);
-
-		Assert.False(Scene.Made("FishTaco").GetComponent<SpriteRenderer>().enabled);
-		Assert.True(radio.GetComponent<ToggleRadio>().hasBeenToggled);
-		Assert.Equal(new[] { "musicTooHot" }, Scene.SoundsOn(radio));
-		Assert.Equal("Fish", Scene.Shows(radio));
-		Assert.Equal(Color.yellow, LightManager.Instance.maxLightColor);
-		Scene.Wait(4f);
-		Assert.Contains(lamp.GetComponent<SpriteRenderer>().color, new[] { Color.green, Color.magenta, Color.cyan });
 	}
 }

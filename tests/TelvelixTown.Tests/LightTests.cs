@@ -221,15 +221,17 @@ public class LightTests {
 		Near(Tint(0f), Background().color);
 	}
 
-	// Fish combined with the rice in the pan where the radio is: the radio plays "musicTooHot" and the lights go disco.
-	[Fact]
-	public void FishInThePanWithTheRadioStartsTheDisco() {
+	// Fish combined with the rice in the pan where the radio is, off or on: the radio plays "musicTooHot" and the lights go disco.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void FishInThePanWithTheRadioStartsTheDisco(bool radioWasOn) {
 		LightSource ceiling = null;
 		CandleLightSource candle = null;
 		DraggableItem fish = null, rice = null;
 		ToggleRadio radio = null;
 		Scene.Room(() => {
-			foreach (string clip in new[] { "makeFood", "puff", "musicTooHot", "lampButton" }) Scene.AddClip(clip);
+			foreach (string clip in new[] { "makeFood", "puff", "musicTooHot", "lampButton", "radioMusic" }) Scene.AddClip(clip);
 			Scene.AddSprite("Graphics/Food/Items_hd/Food_1", "FishSushi", 1f, 0.5f);
 			Scene.AddSprite("Graphics/Restaurant/Items_hd/Items_1", "Fish", 0.8f, 0.4f);
 			EngineHost.CreatePrefab("Prefabs/Food/FishSushi", go => {
@@ -248,6 +250,8 @@ public class LightTests {
 			rice.isEdible = true;
 			radio = Scene.Item("Radio", 4f, -2f, 0.6f, 0.5f, pan.transform).gameObject.AddComponent<ToggleRadio>();
 			radio.gameObject.AddComponent<SpriteTextureLoader>();
+			radio.musicName = "radioMusic";
+			radio.hasBeenToggled = radioWasOn;
 			fish = Scene.Item("Fish", -3f, -2.8f, 0.8f, 0.4f);
 			fish.isEdible = true;
 		});
@@ -262,9 +266,9 @@ public class LightTests {
 
 		Scene.Drag(fish.transform.position, rice.transform.position + new Vector3(0f, -0.2f, 0f));
 
-		Assert.False(fish.gameObject.activeSelf);
+		Assert.False(fish.gameObject.activeSelf || Scene.Made("FishSushi").GetComponent<SpriteRenderer>().enabled);
 		Assert.True(radio.hasBeenToggled);
-		Assert.Same(radio.transform, Scene.PlayingSource("musicTooHot").transform.parent);
+		Assert.Equal(new[] { "musicTooHot" }, Scene.SoundsOn(radio));
 		Assert.Equal("Fish", radio.GetComponent<SpriteRenderer>().sprite.name);
 		Assert.Equal(Color.yellow, LightManager.Instance.maxLightColor);
 		Color[] disco = { Color.green, Color.magenta, Color.cyan };

@@ -54,7 +54,7 @@ public static partial class Scene {
 		foreach (string effect in new string[] { "FoodTransformParticles", "LiquidParticles", "LakeSplashParticles" }) {
 			EngineHost.CreatePrefab("Prefabs/Effects/" + effect, go => go.AddComponent<ParticleSystem>());
 		}
-		foreach (string clip in new string[] { "makeFood", "puff", "CharacterDrink", "pourDrink", "coffeeMaker", "musicTooHot" }) AddClip(clip, 10f);
+		foreach (string clip in new string[] { "makeFood", "puff", "CharacterDrink", "pourDrink", "coffeeMaker" }) AddClip(clip, 10f);
 	}
 
 	// A cup, a jug or a can: a draggable item with its DrinkContainerSurface and its "<Name>_Liquid" sprite.

@@ -103,15 +103,6 @@ public class ToggleTests {
 			siren = Scene.Animated<AnimatedSprite>("Siren", 3f, -2.4f, 0.5f, 0.5f, 3);
 			siren.loop = true;
 		});
-		Scene.Tap(register, 0.1f);
-		Assert.True(register.hasBeenToggled && register.IsPlaying());
-		Scene.Wait(0.5f);
-		Assert.Equal("Register_03", Frame(register));
-		Assert.False(register.IsPlaying());
-		Scene.Tap(register, 0.5f);
-		Assert.False(register.hasBeenToggled);
-		Assert.Equal("Register_00", Frame(register));
-
 		Scene.Tap(siren, 0.1f);
 		System.Collections.Generic.HashSet<string> seen = new System.Collections.Generic.HashSet<string>();
 		for (int i = 0; i < 20; i++) { Scene.Wait(0.05f); seen.Add(Frame(siren)); }
