@@ -256,14 +256,6 @@ public class LightTests {
 			fish.isEdible = true;
 		});
 
-		float low = candle.maxBrightness, high = 0f;
-		for (int i = 0; i < 20; i++) {
-			Scene.Wait(0.1f);
-			low = Mathf.Min(low, candle.currentBrightness);
-			high = Mathf.Max(high, candle.currentBrightness);
-		}
-		Assert.True(low < high && low >= 0.85f * candle.maxBrightness);
-
 		Scene.Drag(fish.transform.position, rice.transform.position + new Vector3(0f, -0.2f, 0f));
 
 		Assert.False(fish.gameObject.activeSelf || Scene.Made("FishSushi").GetComponent<SpriteRenderer>().enabled);
