@@ -117,7 +117,6 @@ namespace UnityEngine {
 		public static void TouchCancel(int fingerId) { Input.QueueTouch(Input.HostEvent.Cancel, fingerId, Vector2.zero); }
 
 		public static void MouseDown(Vector2 screenPos) { Input.QueueMouse(Input.HostEvent.Down, screenPos); }
-		public static void MouseMove(Vector2 screenPos) { Input.QueueMouse(Input.HostEvent.Move, screenPos); }
 		public static void MouseUp(Vector2 screenPos) { Input.QueueMouse(Input.HostEvent.Up, screenPos); }
 	}
 

@@ -27,9 +27,6 @@ public class Events {
 			list = new List<Listener>();
 			listeners[typeof(T)] = list;
 		}
-		if(list.Exists(l => l.handler.Equals(del))) {
-			return;
-		}
 		Listener listener = new Listener();
 		listener.handler = del;
 		listener.invoke = e => del((T)e);
@@ -52,10 +49,6 @@ public class Events {
 		// Listeners may add or remove listeners while the event is sent: walk a copy.
 		foreach(Listener listener in list.ToArray()) {
 			if(!list.Contains(listener)) {
-				continue;
-			}
-			if(listener.handler.Target is Object && (Object)listener.handler.Target == null) {
-				list.Remove(listener);
 				continue;
 			}
 			listener.invoke(e);

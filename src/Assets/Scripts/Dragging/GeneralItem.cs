@@ -39,9 +39,6 @@ public class GeneralItem : MonoBehaviour {
 	}
 
 	public virtual void Start() {
-		if (sprite == null) {
-			sprite = GetComponent<SpriteRenderer>();
-		}
 		if (animatedSprite == null) {
 			animatedSprite = GetComponent<AnimatedSprite>();
 		}
