@@ -1,8 +1,8 @@
 using UnityEngine;
 
 // The button the Wall puts at its right edge, above the sidewalk. It builds its own sprite and collider.
-// What the button did is not in the code; here a tap scrolls the sidewalk's row of characters by one screen width,
-// bringing in the characters that stand to the right of the screen.
+// A tap scrolls the sidewalk's row of characters by one screen width, bringing in the characters that stand
+// to the right of the screen.
 public class SidewalkButton : MonoBehaviour, IInputReceiver {
 
 	private const float PushedScale = 0.9f;

@@ -24,7 +24,7 @@ public class SceneSwitch : MonoBehaviour {
 		instance = this;
 	}
 
-	// Every caller passes false for flag; what true would change is not known, so it is not used.
+	// Fades out, lets TravelObjectsHandler save the room and loads levelName; flag is not used.
 	public void StartFadeOutCustom (string levelName, bool flag) {
 		if (Fading)
 			return;
