@@ -1,7 +1,8 @@
 using UnityEngine;
 
 // The base of every item: what kind of thing it is, how big it is and how it is lit and sorted.
-public class GeneralItem : MonoBehaviour {
+public class GeneralItem : MonoBehaviour
+{
 
 	public enum AudioType { hard, light, soft, wet }
 
@@ -31,40 +32,53 @@ public class GeneralItem : MonoBehaviour {
 	private float boundsAngle;
 	private Bounds bounds;
 
-	public virtual void Awake() {
-		if (sprite == null) {
+	public virtual void Awake()
+	{
+		if (sprite == null)
+		{
 			sprite = GetComponent<SpriteRenderer>();
 		}
 		Events.Instance.AddListener<LightingEvent>(OnLightingChanged);
 	}
 
-	public virtual void Start() {
-		if (animatedSprite == null) {
+	public virtual void Start()
+	{
+		if (animatedSprite == null)
+		{
 			animatedSprite = GetComponent<AnimatedSprite>();
 		}
-		if (lightSource == null) {
+		if (lightSource == null)
+		{
 			lightSource = GetComponent<LightSource>();
 		}
 	}
 
-	private void OnDestroy() {
+	private void OnDestroy()
+	{
 		Events.Instance.RemoveListener<LightingEvent>(OnLightingChanged);
 	}
 
-	public void OnLightingChanged(LightingEvent e) {
-		if (LightManager.Instance == null) {
+	public void OnLightingChanged(LightingEvent e)
+	{
+		if (LightManager.Instance == null)
+		{
 			return;
 		}
 
-		if (this is DraggableCharacter) {
+		if (this is DraggableCharacter)
+		{
 			// Every body part; the items a character holds or wears tint themselves
-			foreach (SpriteRenderer part in GetComponentsInChildren<SpriteRenderer>()) {
-				if (OwnerOf(part.transform) == this) {
+			foreach (SpriteRenderer part in GetComponentsInChildren<SpriteRenderer>())
+			{
+				if (OwnerOf(part.transform) == this)
+				{
 					part.color = LightManager.Instance.getTintForSprite(part.transform.position, isLitAsBackground);
 				}
 			}
-			foreach (GeneralItem item in GetComponentsInChildren<GeneralItem>()) {
-				if (item != this) {
+			foreach (GeneralItem item in GetComponentsInChildren<GeneralItem>())
+			{
+				if (item != this)
+				{
 					item.OnLightingChanged(e);
 				}
 			}
@@ -72,52 +86,67 @@ public class GeneralItem : MonoBehaviour {
 		}
 
 		Color tint = LightManager.Instance.getTintForSprite(transform.position, isLitAsBackground);
-		if (sprite != null) {
+		if (sprite != null)
+		{
 			sprite.color = tint;
 		}
-		if (GetComponent<DrinkContainerSurface>() != null) {
+		if (GetComponent<DrinkContainerSurface>() != null)
+		{
 			GetComponent<DrinkContainerSurface>().SetLightColor(tint);
 		}
-		if (GetComponent<JarSurface>() != null) {
+		if (GetComponent<JarSurface>() != null)
+		{
 			GetComponent<JarSurface>().SetLightColor(tint);
 		}
 	}
 
-	private GeneralItem OwnerOf(Transform part) {
-		for (Transform t = part; t != null; t = t.parent) {
+	private GeneralItem OwnerOf(Transform part)
+	{
+		for (Transform t = part; t != null; t = t.parent)
+		{
 			GeneralItem item = t.GetComponent<GeneralItem>();
-			if (item != null) {
+			if (item != null)
+			{
 				return item;
 			}
 		}
 		return null;
 	}
 
-	public void InvalidateBounds() {
+	public void InvalidateBounds()
+	{
 		hasSize = false;
 		hasBounds = false;
 	}
 
 	// The sprite's own size and centre (colliders are often enlarged to be easier to touch), else the BoxCollider2D's,
 	// under the item's world scale
-	private void MeasureSize() {
-		if (hasSize) {
+	private void MeasureSize()
+	{
+		if (hasSize)
+		{
 			return;
 		}
-		if (sprite != null && sprite.sprite != null) {
+		if (sprite != null && sprite.sprite != null)
+		{
 			size = sprite.sprite.bounds.size;
 			center = sprite.sprite.bounds.center;
-		} else if (GetComponent<BoxCollider2D>() != null) {
+		}
+		else if (GetComponent<BoxCollider2D>() != null)
+		{
 			size = GetComponent<BoxCollider2D>().size;
 			center = GetComponent<BoxCollider2D>().center;
-		} else {
+		}
+		else
+		{
 			size = Vector2.zero;
 			center = Vector2.zero;
 			return;
 		}
 
 		Vector3 scale = Vector3.one;
-		for (Transform t = transform; t != null; t = t.parent) {
+		for (Transform t = transform; t != null; t = t.parent)
+		{
 			scale = new Vector3(scale.x * t.localScale.x, scale.y * t.localScale.y, 1f);
 		}
 		size = new Vector2(Mathf.Abs(size.x * scale.x), Mathf.Abs(size.y * scale.y));
@@ -125,18 +154,22 @@ public class GeneralItem : MonoBehaviour {
 		hasSize = true;
 	}
 
-	public virtual Vector2 Center() {
+	public virtual Vector2 Center()
+	{
 		MeasureSize();
 		return center;
 	}
 
-	public virtual Vector2 ItemSize() {
+	public virtual Vector2 ItemSize()
+	{
 		MeasureSize();
 		return size;
 	}
 
-	public virtual Bounds BoundsForRotation(float angleInDegrees) {
-		if (hasBounds && hasSize && boundsAngle == angleInDegrees) {
+	public virtual Bounds BoundsForRotation(float angleInDegrees)
+	{
+		if (hasBounds && hasSize && boundsAngle == angleInDegrees)
+		{
 			return bounds;
 		}
 
@@ -151,29 +184,36 @@ public class GeneralItem : MonoBehaviour {
 		return bounds;
 	}
 
-	public virtual Bounds BoundsOnSurface(Surface surface) {
+	public virtual Bounds BoundsOnSurface(Surface surface)
+	{
 		return BoundsForRotation(transform.eulerAngles.z);
 	}
 
-	public virtual float GetBottomPos() {
+	public virtual float GetBottomPos()
+	{
 		return transform.position.y + Center().y - BoundsForRotation(transform.eulerAngles.z).extents.y;
 	}
 
-	public virtual int GetSortingOrder() {
-		if (sprite == null) {
+	public virtual int GetSortingOrder()
+	{
+		if (sprite == null)
+		{
 			return 0;
 		}
 		return sprite.sortingOrder;
 	}
 
-	public virtual void SetOrderInLayer(int order) {
-		if (sprite != null) {
+	public virtual void SetOrderInLayer(int order)
+	{
+		if (sprite != null)
+		{
 			sprite.sortingOrder = order;
 		}
 	}
 
 	// itemPosition is the item's centre y
-	public virtual void UpdateSortingLayer(float itemPosition) {
+	public virtual void UpdateSortingLayer(float itemPosition)
+	{
 		float itemBottomY = itemPosition - BoundsForRotation(transform.eulerAngles.z).extents.y + Center().y;
 		Vector3 spritePos = new Vector3(transform.position.x, itemBottomY, transform.position.z);
 		SetOrderInLayer(Utilities.Instance.LayerOrderForPosition(spritePos));

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 // Anything the InputManager can hand a finger to. Positions are screen pixels.
-public interface IInputReceiver {
+public interface IInputReceiver
+{
 	void Tap(Vector2 position, Vector2 startPosition, int fingerId);
 	void DragStarted(Vector2 position, int fingerId);
 	void DragMoved(Vector2 position, float deltaTime, int fingerId);
