@@ -32,7 +32,7 @@ public class Sidewalk : MonoBehaviour {
 		for (int i=1; i<=3; i++){
 		    Sprite newSprite = SpriteTextureLoader.GetSprite(path,"Sidewalk_"+i);
 		    if (newSprite==null){//Failed to load it, load previous version
-		        newSprite = Resources.Load<Sprite>(path+"_"+i);
+		        newSprite = Resources.Load<Sprite>(path+"Sidewalk_"+i);
 		    }
 		    sprites.Add(newSprite);
 		}

@@ -76,6 +76,24 @@ public class ItemsTests {
 		Assert.False(cup.isBeingDragged || pillow.isBeingDragged);
 	}
 
+	// With no surface below it, not even the floor, an item is let go where the finger left it.
+	[Fact]
+	public void ItemDroppedWhereThereIsNoSurfaceStaysWhereItIsLetGo() {
+		DraggableItem cup = null;
+		Scene.Room(() => {
+			GameObject.Find("FloorSurfaceBottom").SetActive(false);
+			cup = Scene.Item("Cup", -3f, 1f, 0.4f, 0.4f);
+		});
+		Scene.Hold(cup.transform.position, new Vector3(2f, 1f, 0f));
+		Vector3 held = cup.transform.position;
+		EngineHost.TouchUp(1, Scene.ScreenPoint(new Vector3(2f, 1f, 0f)));
+		Scene.Wait(1f);
+		Assert.False(cup.isBeingDragged);
+		Assert.Equal("LooseItems", cup.transform.parent.name);
+		Assert.Equal(held, cup.transform.position);
+		Assert.Equal(Vector3.one, cup.transform.localScale);
+	}
+
 	[Fact]
 	public void TapTogglesTheAnimatedSpriteButADragDoesNot() {
 		DraggableItem radio = null;
@@ -214,7 +232,12 @@ public class ItemsTests {
 			scarf = Scene.Item("Scarf", 5f, -2.9f, 0.3f, 1f);
 			coat.isHangable = scarf.isHangable = true;
 			coat.rotationWhenHanging = 10f;
+			// a sign that hangs on its own hook and is only tapped
+			HookSurface signHook = Scene.Surface<HookSurface>("SignHook", null, -4f, 1f, 0.4f, 0.4f);
+			Scene.Sprite(signHook.transform, "HookPosition", 0f, 0.1f, 0.1f, 0.1f);
+			Scene.Sprite(signHook.transform, "Sign", 0f, -1f, 0.6f, 0.4f).gameObject.AddComponent<TappableItem>();
 		});
+		Assert.Equal(new Vector2(-4f, 1.1f - 0.2f), (Vector2)GameObject.Find("Sign").transform.position);
 		Scene.Drag(flower, -1.8f, -1f);
 		Assert.True(On(flower, vase));
 		Assert.Equal(-2f, flower.transform.position.x, 3);

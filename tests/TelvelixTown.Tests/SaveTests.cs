@@ -178,6 +178,24 @@ public class SaveTests {
 		Assert.Empty(Scene.SavedRoom("Restaurant").DraggableObjectsInScene.Find(t => t.UniqueID == "Apple").CombinedFrom);
 	}
 
+	// A room's first visit saves all that its characters hold, also past an item the save lists as thrown away.
+	[Fact]
+	public void AFirstVisitSavesEveryItemACharacterHolds() {
+		Scene.Town(level => {
+			if (level != "Restaurant") return;
+			Transform waiter = Scene.Character("Waiter", 2f, -1.2f).transform;
+			Scene.Item("Pen", 1.4f, -0.4f, 0.2f, 0.2f, waiter.Find("ArmLeft"));
+			Scene.Item("Cup", 2.6f, -0.4f, 0.2f, 0.2f, waiter.Find("ArmRight"));
+		});
+		PersistentData original = new PersistentData { HasBeenInitialized = true };
+		foreach (string name in Scenes) original.SceneDatas.Add(new SceneData { SceneName = name });
+		original.SceneDatas[1].RemovedTravelObjectDatas.Add(new TravelObjectData { UniqueID = "Pen" });
+		Scene.Original(original);
+		Scene.Visit("Restaurant");
+
+		Assert.Equal(new[] { "Cup", "Waiter" }, Scene.SavedRoom("Restaurant").CharactersWithItemsInScene.Select(t => t.UniqueID).OrderBy(id => id));
+	}
+
 	static void Cafe(string level) {
 		Scene.Trash(3.5f);
 		if (level != "Restaurant") return;

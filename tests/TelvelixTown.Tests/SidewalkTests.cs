@@ -113,4 +113,15 @@ public class SidewalkTests {
 		Assert.NotEqual(Color.white, dark);
 		Assert.All(tiles.Concat(walls), r => Assert.Equal(dark, r.color));
 	}
+
+	// Tiles kept as sprites at their own paths, under other names than the atlas's, are loaded from those paths.
+	[Fact]
+	public void TheSidewalkLoadsTilesKeptAtTheirOwnPaths() {
+		Scene.Room(() => {
+			string folder = "Graphics/Backgrounds/CharacterPicker_Backgrounds/Restaurant/hd/";
+			for (int i = 1; i <= 3; i++) Scene.AddSprite(folder + "Sidewalk_" + i, "Tile_" + i, 4f, 1.4f);
+			new GameObject("Sidewalk").AddComponent<Sidewalk>();
+		});
+		Assert.Equal(new[] { "Tile_1", "Tile_2", "Tile_3", "Tile_1" }, Go("Sidewalk").GetComponentsInChildren<SpriteRenderer>().Select(r => r.sprite.name));
+	}
 }

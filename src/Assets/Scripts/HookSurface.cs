@@ -23,7 +23,7 @@ public class HookSurface : Surface {
 	  
 	  foreach( GeneralItem item in itemsOnSurface ){
 	    
-	    Bounds itemBounds = item.BoundsForRotation( (item as DraggableItem).rotationWhenHanging );
+	    Bounds itemBounds = item.BoundsForRotation( item is DraggableItem ? (item as DraggableItem).rotationWhenHanging : item.transform.eulerAngles.z );
 	    
 	    float bottomItemBounds = hookPosition.y - itemBounds.extents.y;
 	   	

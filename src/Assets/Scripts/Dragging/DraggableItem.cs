@@ -1126,6 +1126,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 		{
 			UnityEngine.Debug.Log("Couldn't find surface");
 			targetYPos = base.transform.position.y;
+			return;
 		}
 		
 		
