@@ -28,6 +28,14 @@ public class Wall : MonoBehaviour
 			SetupButton();
 		}
 
+		private void OnEnable()
+		{
+			if (spriteRenderers.Count > 0)
+			{
+				Events.Instance.AddListener<LightingEvent>(OnLightingChanged);
+			}
+		}
+
 		private void OnDisable()
 		{
 			Events.Instance.RemoveListener<LightingEvent>(OnLightingChanged);
@@ -69,7 +77,7 @@ public class Wall : MonoBehaviour
 			{
 				SpriteRenderer spriteRenderer = this.AddChild<SpriteRenderer>();
 				spriteRenderer.sprite = Sprite;
-				Vector3 localPosition = transform.localPosition;
+				Vector3 localPosition = spriteRenderer.transform.localPosition;
 				localPosition.x = x;
 				spriteRenderer.transform.localPosition = localPosition;
 				spriteRenderer.name = "SpriteRenderer" + i;

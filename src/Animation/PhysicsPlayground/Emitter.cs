@@ -71,7 +71,7 @@ public class Emitter : MonoBehaviour
 					}
 					
 					//emit the particle effect
-					if (Random.Range (0, 100) > 100 - probability * 100) {
+					if (particles != null && Random.Range (0, 100) >= 100 - probability * 100) {
 						particles.Emit (emissionRate);
 					}
 				}

@@ -57,7 +57,7 @@ public class DrinkContainerSurface : Surface
 		if( shouldRotate ){
 			gameObject.GetComponent<DraggableItem>().RotateToAngle( 45 );
 			StopCoroutine("ResetRotationAfterDelay");
-			StartCoroutine( ResetRotationAfterDelay(0.4f));
+			StartCoroutine("ResetRotationAfterDelay", 0.4f);
 		}
 		
 		
@@ -100,9 +100,9 @@ public class DrinkContainerSurface : Surface
 			
 			// Particle FX
 			StopCoroutine("CleanupParticles");
-			ParticleManager.removeEffect(liquid.gameObject);
+			ParticleManager.removeEffect(gameObject);
 			ParticleManager.addEffect(gameObject, "LiquidParticles", new Vector3(0,liquid.GetComponent<SpriteRenderer>().sprite.bounds.size.y*0.5f,0), liquid.GetComponent<SpriteRenderer>().color, 0);
-			StartCoroutine( CleanupParticles(0.5f) );
+			StartCoroutine("CleanupParticles", 0.5f);
 			
 		}
 		

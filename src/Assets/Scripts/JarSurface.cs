@@ -42,7 +42,7 @@ public class JarSurface : Surface {
 			
 			GeneralItem item = (GeneralItem)itemsOnSurface[i];
 			
-			item.transform.localPosition = new Vector3( 0, yPosForContents, kZDistanceBetweenItems );
+			item.transform.localPosition = new Vector3( 0, yPosForContents, kZDistanceBetweenItems * ( i + 1 ) );
 			item.SetOrderInLayer( gameObject.GetComponent<SpriteRenderer>().sortingOrder ); 
 					
 			

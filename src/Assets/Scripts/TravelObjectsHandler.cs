@@ -529,7 +529,7 @@ public class TravelObjectsHandler : MonoBehaviour
         }
         else 
         {
-            Debug.LogError("Couldn't find scene data for " + originalScene);
+            Debug.LogError("Couldn't find scene data for " + itemData.originalScene);
         }
 
         if (AddedObjects.Contains(itemData.uniqueID))

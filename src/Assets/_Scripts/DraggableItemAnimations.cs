@@ -789,6 +789,10 @@ public class DraggableItemAnimations : MonoBehaviour
 			
 			generalMoveSequence.Play();
 		}
+		else
+		{
+			targetSurface.DidFinishAddingItem(item);
+		}
 		
 		targetSurface.SortItems();
 	}
@@ -1016,6 +1020,7 @@ public class DraggableItemAnimations : MonoBehaviour
 		if (item.GetWaterLine () == null) 
 		{
 			Debug.Log ("ERROR! Trying to start float animation on " + item.gameObject.name + " even though it doesn't have a water line");
+			return;
 		}
 
 		//save the position before floating

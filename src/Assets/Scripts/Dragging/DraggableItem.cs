@@ -1263,7 +1263,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 		}
 		if (character != null)
 		{
-			if (hoveringAboveCharacter != null)
+			if (hoveringAboveCharacter != null && hoveringAboveCharacter != character.character)
 			{
 				StopHovering();
 			}
@@ -1650,6 +1650,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 		{
 			if (spriteRenderer.gameObject.name == "WaterLine") continue;
 			if (spriteRenderer.gameObject.name == "Snott") continue;
+			if ((spriteRenderer.sharedMaterial).name == "Sprites/Sprites-In-Lake") Destroy(spriteRenderer.sharedMaterial);
 			spriteRenderer.sharedMaterial = originalMaterial;
 		}
 	}

@@ -211,7 +211,7 @@ public class GeneralItem : MonoBehaviour
 		}
 	}
 
-	// itemPosition is the item's centre y
+	// itemPosition is the y of the item's pivot (its transform)
 	public virtual void UpdateSortingLayer(float itemPosition)
 	{
 		float itemBottomY = itemPosition - BoundsForRotation(transform.eulerAngles.z).extents.y + Center().y;

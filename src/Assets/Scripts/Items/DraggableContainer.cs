@@ -43,6 +43,7 @@ public class DraggableContainer : DraggableItem {
 
         if(isShaking) {
             Debug.Log("Already shaking!");
+            return;
         }
 
         isShaking = true;
