@@ -41,6 +41,9 @@ namespace UnityEngine {
 		public static string[] OpenedURLs { get { return Application.openedURLs.ToArray(); } }
 		public static string[] JavaCalls { get { return AndroidJavaObject.calls.ToArray(); } }
 
+		// The assets given to Resources.UnloadAsset since the last reset, oldest first.
+		public static Object[] UnloadedAssets { get { return Resources.unloaded.ToArray(); } }
+
 		// What the last frame's OnGUI calls drew.
 		public static GUIDrawing[] GUIDrawn { get { return GUI.drawn.ToArray(); } }
 

@@ -10,6 +10,7 @@ namespace UnityEngine {
 	public static class Resources {
 		private static readonly List<string> paths = new List<string>();
 		private static readonly Dictionary<string, List<Object>> assets = new Dictionary<string, List<Object>>(StringComparer.OrdinalIgnoreCase);
+		internal static readonly List<Object> unloaded = new List<Object>();
 
 		internal static void Add(string path, Object asset) {
 			List<Object> list;
@@ -24,6 +25,7 @@ namespace UnityEngine {
 		internal static void Clear() {
 			paths.Clear();
 			assets.Clear();
+			unloaded.Clear();
 		}
 
 		public static Object Load(string path) {
@@ -63,8 +65,9 @@ namespace UnityEngine {
 			return (T[])LoadAll(path, typeof(T));
 		}
 
-		// The host's assets stay available; a later Load serves them again.
+		// The host's assets stay available; a later Load serves them again. The host sees what was asked.
 		public static void UnloadAsset(Object assetToUnload) {
+			unloaded.Add(assetToUnload);
 		}
 	}
 

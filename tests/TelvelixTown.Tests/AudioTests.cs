@@ -20,6 +20,7 @@ public class AudioTests {
 
 		Scene.Wait(1f);
 		Assert.Empty(Scene.Clips2D());
+		Assert.Contains(EngineHost.UnloadedAssets, clip => clip != null && clip.name == "e");
 		Assert.Equal(new[] { "hum" }, Scene.ClipsOn(radio));
 		Scene.Wait(1f);
 		Assert.Empty(radio.GetComponentsInChildren<AudioSource>());
