@@ -90,9 +90,11 @@ public class TBHomeScreenButtonBehaviour : MonoBehaviour
     {
 		print("点击显示隐私政策");
 		//调用android 的showPrompt方法
-		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-        currentActivity.Call("showPrompt");
+		using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+        {
+            currentActivity.Call("showPrompt");
+        }
     }
 
     void OpenInBrowserNoParentalLock(string url, string browserType)
@@ -145,6 +147,7 @@ public class TBHomeScreenButtonBehaviour : MonoBehaviour
 
     	Color c = texture.color;
     	c.a = alpha;
+    	texture.color = c;
     	texture.enabled = true;
 		yield return new WaitForEndOfFrame();
 		
