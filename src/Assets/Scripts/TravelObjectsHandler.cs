@@ -1176,7 +1176,6 @@ public class TravelObjectsHandler : MonoBehaviour
                     if (currentSceneData.RemovedTravelObjectDatas.Find(s => s.UniqueID == childItemData.uniqueID) != null)
                     {
                         found = true;
-                        continue;                        
                     }
 
                     if (found)

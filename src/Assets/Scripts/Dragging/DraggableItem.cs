@@ -1125,7 +1125,6 @@ public class DraggableItem : TappableItem, IInputReceiver
 		else
 		{
 			UnityEngine.Debug.Log("Couldn't find surface");
-			targetYPos = base.transform.position.y;
 			return;
 		}
 		
