@@ -1176,6 +1176,7 @@ public class TravelObjectsHandler : MonoBehaviour
                     if (currentSceneData.RemovedTravelObjectDatas.Find(s => s.UniqueID == childItemData.uniqueID) != null)
                     {
                         found = true;
+                        continue;                        
                     }
 
                     if (found)

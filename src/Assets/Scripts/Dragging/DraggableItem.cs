@@ -1125,6 +1125,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 		else
 		{
 			UnityEngine.Debug.Log("Couldn't find surface");
+			targetYPos = base.transform.position.y;
 			return;
 		}
 		
