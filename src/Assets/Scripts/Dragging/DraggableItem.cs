@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-#pragma warning disable 109,1591 
 
 public class DraggableItem : TappableItem, IInputReceiver
 {
@@ -10,47 +9,41 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// <summary>
 	/// item scaling factor
 	/// </summary>
-#pragma warning disable 109
 	[HideInInspector]
    
-	new public float scaleFactor = 1.200000f;
-#pragma warning restore 109
+	public float scaleFactor = 1.2f;
 
 	/// <summary>
 	/// item maximum position for dragging
 	/// </summary>
-#pragma warning disable 109
 	[HideInInspector]
     
-	new public float maxPosY = - 1.600000f;
-#pragma warning restore 109
+	public float maxPosY = -1.6f;
 
 	/// <summary>
 	/// item minimum position for dragging
 	/// </summary>
-#pragma warning disable 109
 	[HideInInspector]
     
-	new public float minPosY = - 6.600000f;
-#pragma warning restore 109
+	public float minPosY = -6.6f;
 	
 	protected DraggableItemAnimations animationController;
 	
 	public bool isBeingTrashed = false;
 	
-	protected int currentFingerId = - 1;
+	protected int currentFingerId = -1;
 	
 	public float rotationWhenHeld,  rotationInContainer,  rotationOnShelf,  rotationWhenHanging;
 	
 	/// <summary>
 	/// The offset when the character is dragged.
 	/// </summary>
-	public UnityEngine.Vector2 offsetWhenHeld;
+	public Vector2 offsetWhenHeld;
 	
 	[HideInInspector]
-	public float originalRotation = 0.000000f;
-	public UnityEngine.Vector3 previousPosition;
-	private UnityEngine.Vector3 positionBeforeDrag;
+	public float originalRotation = 0f;
+	public Vector3 previousPosition;
+	private Vector3 positionBeforeDrag;
 	
 	[HideInInspector]
 	public bool shouldAnimateToOffset = false;
@@ -61,12 +54,12 @@ public class DraggableItem : TappableItem, IInputReceiver
 	private bool hoveringAboveRightHand = false;
 	
 	// Item rotating
-	private UnityEngine.Quaternion rotateTo;
-	private UnityEngine.Quaternion lastRotateTo;
-	private float lastDir = 0.000000f;
+	private Quaternion rotateTo;
+	private Quaternion lastRotateTo;
+	private float lastDir = 0f;
 	private bool rotationFrozen = false;
 	
-	protected UnityEngine.Transform defaultParentTransform = null;
+	protected Transform defaultParentTransform = null;
 	protected Surface previousSurface = null;
 	
 	// Special Item locations
@@ -77,7 +70,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	public bool isHangable = false;
 	public bool fitsInVase = false;
 	
-	private UnityEngine.Transform itemTransform;
+	private Transform itemTransform;
 	
 	/// <summary>
 	/// Is this item being dragged
@@ -89,7 +82,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// An offset we apply when dragging an item, so that it doesn't appear to be under the finger
 	/// </summary>
     [HideInInspector]
-    public float dragOffset = 0.000000f;
+    public float dragOffset = 0f;
 	
 	/// <summary>
 	/// is this item being dragged in the water
@@ -104,17 +97,17 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// <summary>
 	/// The visual representation of the lake
 	/// </summary>
-	private UnityEngine.GameObject waterLine;
+	private GameObject waterLine;
 	
 	/// <summary>
 	/// The original material of this GameObject
 	/// </summary>
-	protected UnityEngine.Material originalMaterial = null;
+	protected Material originalMaterial = null;
 
 	/// <summary>
 	/// y position of the water line
 	/// </summary>
-	protected float currentWaterLevel = 0.000000f;
+	protected float currentWaterLevel = 0f;
 		
 	/// <summary>
 	/// the time when this item was last splashed
@@ -126,7 +119,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// <summary>
 	/// The speed with which the item is dragged.
 	/// </summary>
-	private float draggingSpeed = 0.000000f;
+	private float draggingSpeed = 0f;
 		
 	/// <summary>
 	/// The time since last speed measurement.
@@ -146,7 +139,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// <summary>
 	/// The y position for sorting in lake
 	/// </summary>
-	private float yPositionForSortingInLake = 0.000000f;
+	private float yPositionForSortingInLake = 0f;
 	
 	/// indicates - if this item is on the bottom of the lake
 	private bool isOnBottomOfLake = false;
@@ -175,10 +168,10 @@ public class DraggableItem : TappableItem, IInputReceiver
 	{
 		base.Awake();
 
-		this.animationController = base.gameObject.GetComponent<DraggableItemAnimations>();
+		this.animationController = gameObject.GetComponent<DraggableItemAnimations>();
 		if (this.animationController == null)
 		{
-			this.animationController = base.gameObject.AddComponent<DraggableItemAnimations>();
+			this.animationController = gameObject.AddComponent<DraggableItemAnimations>();
 		}
 		
 		this.SwitchToDraggingState(new DraggingStateGeneral());
@@ -191,27 +184,26 @@ public class DraggableItem : TappableItem, IInputReceiver
 	{
 		base.Start();
 		
-		this.itemTransform = base.transform;
+		this.itemTransform = transform;
 		
 		// calculate a standard drag offset to apply it
-		float itemDpi = UnityEngine.Screen.dpi;
-		if (itemDpi == 0.000000f)
+		float itemDpi = Screen.dpi;
+		if (itemDpi == 0f)
 		{
-			itemDpi = 163.000000f;
+			itemDpi = 163f;
 		}
 		const float OFFSET_PER_DPI = 0.26993865f;
 		
-		float itemOffset = (float)(int)(itemDpi * OFFSET_PER_DPI);
-		this.dragOffset = itemOffset;
+		this.dragOffset = (int)(itemDpi * OFFSET_PER_DPI);
 		
-		this.originalRotation = 0.000000f;
-		if (UnityEngine.GameObject.Find("LooseItems") != null)
+		this.originalRotation = 0f;
+		if (GameObject.Find("LooseItems") != null)
 		{
-			this.defaultParentTransform = UnityEngine.GameObject.Find("LooseItems").transform;
+			this.defaultParentTransform = GameObject.Find("LooseItems").transform;
 		}
-		if (base.gameObject.GetComponent<UnityEngine.SpriteRenderer>() != null)
+		if (gameObject.GetComponent<SpriteRenderer>() != null)
 		{
-			this.originalMaterial = base.gameObject.GetComponent<UnityEngine.SpriteRenderer>().sharedMaterial;
+			this.originalMaterial = gameObject.GetComponent<SpriteRenderer>().sharedMaterial;
 		}
 	}
 
@@ -234,7 +226,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </param>
 	/// Subclass should override this method and return false if it wants to prevent the default drag behaviour to happen.
 	/// </summary>
-	public virtual bool BeforeDragStarted(UnityEngine.Vector2 position)
+	public virtual bool BeforeDragStarted(Vector2 position)
 	{
 		return true;
 	}
@@ -246,7 +238,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// <summary>
 	/// Subclass should override this method to handle additional behaviours.
 	/// </summary>
-	public virtual bool AfterDragStarted(UnityEngine.Vector2 position)
+	public virtual bool AfterDragStarted(Vector2 position)
 	{
 		return true;
 	}
@@ -259,7 +251,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </param>
 	/// Subclass should override this method and return false if it wants to prevent the default behaviour to happen.
 	/// </summary>
-	public virtual bool BeforeDragMoved(UnityEngine.Vector2 position, float deltaTime)
+	public virtual bool BeforeDragMoved(Vector2 position, float deltaTime)
 	{
 		return true;
 	}
@@ -272,7 +264,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </param>
 	/// Subclass should override this method to handle additional behaviours.
 	/// </summary>
-	public virtual bool AfterDragMoved(UnityEngine.Vector2 position, float deltaTime)
+	public virtual bool AfterDragMoved(Vector2 position, float deltaTime)
 	{
 		return true;
 	}
@@ -288,7 +280,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </param>
 	/// Subclass should override this method and return false if it wants to prevent the default behaviour to happen.
 	/// </summary>
-	public virtual bool BeforeDragEnded(UnityEngine.Vector2 position, UnityEngine.Vector2 startPosition, float deltaTime)
+	public virtual bool BeforeDragEnded(Vector2 position, Vector2 startPosition, float deltaTime)
 	{
 		return true;
 	}
@@ -304,7 +296,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </param>
 	/// Subclass should override this method and return false if it wants to prevent the default behaviour to happen.
 	/// </summary>
-	public virtual bool AfterDragEnded(UnityEngine.Vector2 position, UnityEngine.Vector2 startPosition, float deltaTime)
+	public virtual bool AfterDragEnded(Vector2 position, Vector2 startPosition, float deltaTime)
 	{
 		return true;
 	}
@@ -312,7 +304,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// <summary>
 	/// Called before tap occurs.
 	/// </summary>
-	public virtual bool BeforeTap(UnityEngine.Vector2 position, UnityEngine.Vector2 startPosition)
+	public virtual bool BeforeTap(Vector2 position, Vector2 startPosition)
 	{
 		return true;
 	}
@@ -320,7 +312,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// <summary>
 	/// Called after tap occurs.
 	/// </summary>
-	public virtual bool AfterTap(UnityEngine.Vector2 position, UnityEngine.Vector2 startPosition)
+	public virtual bool AfterTap(Vector2 position, Vector2 startPosition)
 	{
 		return true;
 	}
@@ -331,12 +323,12 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// <summary>
 	/// This method does the pre-drag preparation for the item.
 	/// </summary>
-	public void PrepareForDragging(UnityEngine.Vector2 position)
+	public void PrepareForDragging(Vector2 position)
 	{
 		this.animationController.CancelBounceMoveAndFalldownAnims();
-		this.positionBeforeDrag = base.transform.position;
+		this.positionBeforeDrag = transform.position;
 		this.previousPosition = this.ScreenToGamePoint(position);
-		this.AddToWater(false, 0.000000f, 0.000000f);
+		this.AddToWater(false, 0f, 0f);
 	}
 	
 	/// <summary>
@@ -366,33 +358,33 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// <summary>
 	/// Prepares for dragging in water.
 	/// </summary>
-	public void PrepareForDraggingInWater(UnityEngine.Vector2 position)
+	public void PrepareForDraggingInWater(Vector2 position)
 	{
 		this.StopCoroutine("StartFloatingAnimationAfterDelay");
 		
-		UnityEngine.Vector2 newPosition = base.transform.position;
-		if (this.animationController.GetPositionBeforeFloating() != UnityEngine.Vector3.zero)
+		Vector2 newPosition = transform.position;
+		if (this.animationController.GetPositionBeforeFloating() != Vector3.zero)
 		{
 			newPosition = this.animationController.GetPositionBeforeFloating();
 		}
 		
 		this.animationController.CancelBounceMoveAndFalldownAnims();
 		
-		base.transform.position = newPosition;
+		transform.position = newPosition;
 		
-		this.positionBeforeDrag = base.transform.position;
+		this.positionBeforeDrag = transform.position;
 		this.previousPosition = this.ScreenToGamePoint(position);
 		
 		// Handle waterline
 		if (this.waterLine != null)
 		{
-			this.waterLine.transform.parent = base.transform;
+			this.waterLine.transform.parent = transform;
 		}
 		this.UpdateWaterLineScaleAndPosition();
 		
 		this.StopDraggingInWaterSound();
 		
-		this.waterDrag = AudioParams.Create("CharacterDraggedThroughWater", base.transform, 0.1f, true, 0.000000f, 1f, 60.000000f, 3.000000f, 0.000000f, 0.000000f, 113.000000f, "");
+		this.waterDrag = AudioParams.Create("CharacterDraggedThroughWater", transform, 0.1f, true, 0f, 1f, 60f, 3f, 0f, 0f, 113f, "");
 		AudioManager.Play(this.waterDrag);
 	}
 	
@@ -406,13 +398,13 @@ public class DraggableItem : TappableItem, IInputReceiver
 		draggingSpeed = 0f;
 		
 		this.RotateToAngle(this.originalRotation);
-		if (base.gameObject.GetComponent<StateChange>())
+		if (gameObject.GetComponent<StateChange>())
 		{
-			base.gameObject.GetComponent<StateChange>().showDraggedState();
+			gameObject.GetComponent<StateChange>().showDraggedState();
 		}
 		if (this is DraggableCharacter)
 		{
-			base.GetComponent<Character>().StandUp();
+			GetComponent<Character>().StandUp();
 		}
 	}
 	
@@ -421,9 +413,9 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </summary>
 	public void SortItemsOnSurface()
 	{
-		if (base.gameObject.GetComponent<Surface>() != null)
+		if (gameObject.GetComponent<Surface>() != null)
 		{
-			base.gameObject.GetComponent<Surface>().SortItems();
+			gameObject.GetComponent<Surface>().SortItems();
 		}
 	}
 	
@@ -432,7 +424,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </summary>
 	public void BringToFrontOfScreen()
 	{
-		this.SetOrderInLayer(UnityEngine.Screen.height * 20);
+		this.SetOrderInLayer(Screen.height * 20);
 	}
 	
 	/// <param name="position">
@@ -441,12 +433,12 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// <summary>
 	/// Setups the animations for dragging.
 	/// </summary>
-	public void SetupAnimationsForDragging(UnityEngine.Vector2 position)
+	public void SetupAnimationsForDragging(Vector2 position)
 	{
 		if (dragOffset != 0f)
 		{
 			this.shouldAnimateToOffset = true;
-			this.animationController.SetupAnimationToPoint(this, this.ScreenToGamePoint(new UnityEngine.Vector2(position.x, position.y + dragOffset)));
+			this.animationController.SetupAnimationToPoint(this, this.ScreenToGamePoint(new Vector2(position.x, position.y + dragOffset)));
 		}
 		
 		this.animationController.RunAnimateDragStart(this);
@@ -461,16 +453,16 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// <summary>
 	/// Moves the item to the new position on screen.
 	/// </summary>
-	public void MoveToNewPosition(UnityEngine.Vector2 position, float deltaTime)
+	public void MoveToNewPosition(Vector2 position, float deltaTime)
 	{
 		this.animationController.CancelFallDownAnim();
 		
-		UnityEngine.Vector3 gamePos = this.ScreenToGamePoint(position);
+		Vector3 gamePos = this.ScreenToGamePoint(position);
 		
 		// The delta could either be the current position - last position or it may be animating to a new offset position
-		UnityEngine.Vector3 delta = gamePos - this.previousPosition;
+		Vector3 delta = gamePos - this.previousPosition;
 		
-		UnityEngine.Vector3 newPosition = new UnityEngine.Vector3(base.transform.position.x + delta.x, base.transform.position.y + delta.y, base.transform.position.z);
+		Vector3 newPosition = new Vector3(transform.position.x + delta.x, transform.position.y + delta.y, transform.position.z);
 		
 		timeSinceLastSpeedMeasurement += deltaTime;
 		
@@ -497,7 +489,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 			this.RotateWhileDraggedInWater(delta);
 		}
 		
-		if (newPosition == base.transform.position)
+		if (newPosition == transform.position)
 		{
 			return ;
 		}
@@ -517,13 +509,13 @@ public class DraggableItem : TappableItem, IInputReceiver
 		// Check boundaries
 		
 		// Limit to the height of the lake
-		float bottomY = (newPosition.y + this.Center().y) - this.ItemSize().y * 0.500000f;
+		float bottomY = (newPosition.y + this.Center().y) - this.ItemSize().y * 0.5f;
 		
 		float lowestPointInLake = this.MinYPosition();
 		
 		if (bottomY < lowestPointInLake)
 		{
-			newPosition = new UnityEngine.Vector3(newPosition.x, lowestPointInLake - this.Center().y + this.ItemSize().y * 0.500000f, newPosition.z);
+			newPosition = new Vector3(newPosition.x, lowestPointInLake - this.Center().y + this.ItemSize().y * 0.5f, newPosition.z);
 		}
 		
 		this.previousPosition = gamePos;
@@ -535,7 +527,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </summary>
 	public void UpdateItemStateAfterDrag()
 	{
-		StateChange state = base.gameObject.GetComponent<StateChange>();
+		StateChange state = gameObject.GetComponent<StateChange>();
 		if (state)
 		{
 			state.showRestedState();
@@ -583,7 +575,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </param>
 	/// Drops down the nearest surface after tap.
 	/// </summary>
-	public void DropDownToNearestSurfaceAfterTap(UnityEngine.Vector2 position, UnityEngine.Vector2 startPosition)
+	public void DropDownToNearestSurfaceAfterTap(Vector2 position, Vector2 startPosition)
 	{
 		this.DropDownToNearestSurface(this.isBeingDragged, null);
 	}
@@ -610,7 +602,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </summary>
 	public virtual void PlayTapSound()
 	{
-		AudioHelper.playEventSound(transform, AudioParams.SoundEvents.tap, GeneralItem.AudioType.hard, false, 0.000000f);
+		AudioHelper.playEventSound(transform, AudioParams.SoundEvents.tap, GeneralItem.AudioType.hard, false, 0f);
 	}
 	
 	/// <param name="position">
@@ -621,11 +613,11 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </param>
 	/// Handle when a drag has started. A DraggableItem should not have more the one drag active at any time.
 	/// </summary>
-	public override void DragStarted(UnityEngine.Vector2 position, int fingerId)
+	public override void DragStarted(Vector2 position, int fingerId)
 	{
-		if (this.currentFingerId != - 1)
+		if (this.currentFingerId != -1)
 		{
-			UnityEngine.Debug.Log("Error! currentFingerId " + this.currentFingerId + " != -1 when drag started for " + base.gameObject.name);
+			Debug.Log("Error! currentFingerId " + this.currentFingerId + " != -1 when drag started for " + gameObject.name);
 			return ;
 		}
 		
@@ -652,7 +644,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </param>
 	/// Handle that the drag has moved.
 	/// </summary>
-	public override void DragMoved(UnityEngine.Vector2 position, float deltaTime, int fingerId)
+	public override void DragMoved(Vector2 position, float deltaTime, int fingerId)
 	{
 		if (fingerId != this.currentFingerId)
 		{
@@ -681,17 +673,17 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </param>
 	/// Handle that the drag has ended.
 	/// </summary>
-	public override void DragEnded(UnityEngine.Vector2 position, UnityEngine.Vector2 startPosition, float deltaTime, int fingerId)
+	public override void DragEnded(Vector2 position, Vector2 startPosition, float deltaTime, int fingerId)
 	{
 		if (fingerId != this.currentFingerId)
 		{
-			UnityEngine.Debug.Log("Error! fingerId " + fingerId + " != currentFingerId " + this.currentFingerId + " when drag ended for " + base.gameObject.name);
+			Debug.Log("Error! fingerId " + fingerId + " != currentFingerId " + this.currentFingerId + " when drag ended for " + gameObject.name);
 			return ;
 		}
 		
 		if (!this.BeforeDragEnded(position, startPosition, deltaTime))
 		{
-			this.currentFingerId = - 1;
+			this.currentFingerId = -1;
 			return ;
 		}
 		
@@ -699,7 +691,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 		
 		this.AfterDragEnded(position, startPosition, deltaTime);
 
-		this.currentFingerId = - 1;
+		this.currentFingerId = -1;
 	}
 	
 	/// <param name="position">
@@ -713,15 +705,15 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </param>
 	/// Handle that the item has been tapped.
 	/// </summary>
-	public override void Tap(UnityEngine.Vector2 position, UnityEngine.Vector2 startPosition, int fingerId)
+	public override void Tap(Vector2 position, Vector2 startPosition, int fingerId)
 	{
 		if (fingerId != this.currentFingerId)
 		{
-			UnityEngine.Debug.Log("Error! fingerId " + fingerId + " != currentFingerId " + this.currentFingerId + " when tapping " + base.gameObject.name);
+			Debug.Log("Error! fingerId " + fingerId + " != currentFingerId " + this.currentFingerId + " when tapping " + gameObject.name);
 			return ;
 		}
 		
-		this.currentFingerId = - 1;
+		this.currentFingerId = -1;
 		
 		if (!this.BeforeTap(position, startPosition))
 		{
@@ -798,7 +790,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 		{
 			OnLightingChanged(new LightingEvent());
 			
-			Character character = base.gameObject.GetComponent<Character>();
+			Character character = gameObject.GetComponent<Character>();
 			if (character.isHoldingLightSource())
 			{
 				lightsUpdated = true;
@@ -818,11 +810,11 @@ public class DraggableItem : TappableItem, IInputReceiver
 	{
 		if (!(this is DraggableCharacter))
 		{
-			SurfaceManager.Instance.BarCodeReaderAtPosition(base.transform.position, this);
+			SurfaceManager.Instance.BarCodeReaderAtPosition(transform.position, this);
 		}
 		else
 		{
-			Character character = base.gameObject.GetComponent<Character>();
+			Character character = gameObject.GetComponent<Character>();
 			if (character.ItemInLeftHand)
 			{
 				SurfaceManager.Instance.BarCodeReaderAtPosition(character.ItemInLeftHand.transform.position, character.ItemInLeftHand.GetComponent<GeneralItem>());
@@ -847,37 +839,37 @@ public class DraggableItem : TappableItem, IInputReceiver
 		}
 		
 		// Handle rotation
-		UnityEngine.Quaternion rotation = this.itemTransform.rotation;
+		Quaternion rotation = this.itemTransform.rotation;
 		if (rotation.eulerAngles.z != rotateTo.eulerAngles.z)
 		{
 			float diff = rotateTo.eulerAngles.z - rotation.eulerAngles.z;
 			
-			if (UnityEngine.Mathf.Abs(diff) < 2.000000f)
+			if (Mathf.Abs(diff) < 2f)
 			{
 				this.itemTransform.rotation = rotateTo;
 			}
 			else
 			{
-				float dir = 1.000000f;
+				float dir = 1f;
 				
-				if (diff > 180.000000f)
+				if (diff > 180f)
 				{
-					diff = 360.000000f - diff;
-					dir = - 1.000000f;
+					diff = 360f - diff;
+					dir = -1f;
 				}
-				else if (diff < 0.000000f && UnityEngine.Mathf.Abs(diff) < 180.000000f)
+				else if (diff < 0f && Mathf.Abs(diff) < 180f)
 				{
-					dir = - 1.000000f;
+					dir = -1f;
 				}
-				else if (diff < 0.000000f && UnityEngine.Mathf.Abs(diff) >= 180.000000f)
+				else if (diff < 0f && Mathf.Abs(diff) >= 180f)
 				{
-					dir = 1.000000f;
-					diff = 360.000000f + diff;
+					dir = 1f;
+					diff = 360f + diff;
 				}
 				
-				UnityEngine.Vector3 changeVector = new UnityEngine.Vector3(0.000000f, 0.000000f, dir) * UnityEngine.Time.deltaTime * UnityEngine.Mathf.Abs(diff) * 10.000000f;
+				Vector3 changeVector = new Vector3(0f, 0f, dir) * Time.deltaTime * Mathf.Abs(diff) * 10f;
 				
-				if (UnityEngine.Mathf.Abs(this.lastRotateTo.eulerAngles.z - rotateTo.eulerAngles.z) < 0.100000f && dir != this.lastDir)
+				if (Mathf.Abs(this.lastRotateTo.eulerAngles.z - rotateTo.eulerAngles.z) < 0.1f && dir != this.lastDir)
 				{
 					this.itemTransform.rotation = rotateTo;
 				}
@@ -894,7 +886,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 		// Make sure waterLine has no rotation
 		if (waterLine != null)
 		{
-			waterLine.transform.rotation = UnityEngine.Quaternion.identity;
+			waterLine.transform.rotation = Quaternion.identity;
 		}
 	}
 	
@@ -970,8 +962,8 @@ public class DraggableItem : TappableItem, IInputReceiver
 	private void DropDownToSurface(Surface targetSurface, bool withBounce)
 	{
 		float targetYPos = this.maxPosY;
-		float targetXPos = base.transform.position.x;
-		UnityEngine.Bounds itemBounds = this.BoundsOnSurface(targetSurface);
+		float targetXPos = transform.position.x;
+		Bounds itemBounds = this.BoundsOnSurface(targetSurface);
 			
 		if (targetSurface != null)
 		{
@@ -982,14 +974,14 @@ public class DraggableItem : TappableItem, IInputReceiver
 			if (targetSurface is LakeSurface)
 			{
 				withBounce = true;
-				float itemTopY = base.transform.position.y + this.Center().y;
+				float itemTopY = transform.position.y + this.Center().y;
 				float itemBottomY = this.GetBottomPos();
 				
-				targetYPos = ((LakeSurface)targetSurface).ClosestYPositionWithinSurface(base.transform.position.x, itemTopY, itemBottomY, this.ItemSize().x);
+				targetYPos = ((LakeSurface)targetSurface).ClosestYPositionWithinSurface(transform.position.x, itemTopY, itemBottomY, this.ItemSize().x);
 				
 				// XPos depends on YPos
-				float itemWidth = base.gameObject.GetComponent<UnityEngine.BoxCollider2D>().size.x;
-				targetXPos = ((LakeSurface)targetSurface).ClosestXPositionWithinSurface(base.transform.position.x, targetYPos, itemWidth, this.ItemSize().y);
+				float itemWidth = gameObject.GetComponent<BoxCollider2D>().size.x;
+				targetXPos = ((LakeSurface)targetSurface).ClosestXPositionWithinSurface(transform.position.x, targetYPos, itemWidth, this.ItemSize().y);
 				
 				// Special handling for character and balloon. Float above the lake.
 				if (this is DraggableCharacter)
@@ -1002,11 +994,11 @@ public class DraggableItem : TappableItem, IInputReceiver
 					targetYPos = targetYPos + this.ItemSize().y * 0.2f;
 				}
 		
-				base.transform.parent = ((UnityEngine.Component)targetSurface).gameObject.transform;
+				transform.parent = targetSurface.gameObject.transform;
 			}
 			else if (targetSurface is FloorSurface)
 			{
-				targetYPos = base.transform.position.y;
+				targetYPos = transform.position.y;
 				float floorTopY = targetSurface.TopEdge();
 				
 				if (targetYPos > floorTopY - this.Center().y + itemBounds.extents.y)
@@ -1018,11 +1010,11 @@ public class DraggableItem : TappableItem, IInputReceiver
 					targetYPos = targetSurface.BottomEdge() - this.Center().y + itemBounds.extents.y;
 				}
 			
-				base.transform.parent = ((UnityEngine.Component)targetSurface).gameObject.transform;
+				transform.parent = targetSurface.gameObject.transform;
 			}
 			else if (targetSurface is ChairSurface)
 			{
-				base.transform.parent = ((UnityEngine.Component)targetSurface).gameObject.transform;
+				transform.parent = targetSurface.gameObject.transform;
 				
 				targetYPos = targetSurface.BottomEdge() - this.Center().y + this.ItemSize().y * 0.5f + ((ChairSurface)targetSurface).CharacterOffsetY;
 				
@@ -1034,12 +1026,12 @@ public class DraggableItem : TappableItem, IInputReceiver
 				
 				if (!(targetSurface is SofaSurface))
 				{
-					targetXPos = ((UnityEngine.Component)targetSurface).transform.position.x + this.Center().x + ((ChairSurface)targetSurface).CharacterOffsetX;
+					targetXPos = targetSurface.transform.position.x + this.Center().x + ((ChairSurface)targetSurface).CharacterOffsetX;
 				}
 				
-				if (base.GetComponent<Character>() != null)
+				if (GetComponent<Character>() != null)
 				{
-					base.GetComponent<Character>().SitDown();
+					GetComponent<Character>().SitDown();
 				}
 			}
 			else if (targetSurface is ContainerSurface)
@@ -1060,14 +1052,14 @@ public class DraggableItem : TappableItem, IInputReceiver
 				if (targetSurface is TrashCanSurface || targetSurface is VaseContainerSurface)
 				{
 					targetYPos = targetSurface.BottomEdge() + itemBounds.extents.y + 0.05f - this.Center().y;
-					targetXPos = ((UnityEngine.Component)targetSurface).transform.position.x;
+					targetXPos = targetSurface.transform.position.x;
 				}
 			}
 			else if (targetSurface is TabletopSurface)
 			{
-				base.transform.parent = ((UnityEngine.Component)targetSurface).gameObject.transform;
+				transform.parent = targetSurface.gameObject.transform;
 				
-				targetYPos = base.transform.position.y;
+				targetYPos = transform.position.y;
 				
 				if (targetYPos - itemBounds.extents.y + this.Center().y > targetSurface.TopEdge())
 				{
@@ -1080,16 +1072,16 @@ public class DraggableItem : TappableItem, IInputReceiver
 				
 				if (targetSurface is BedSurface)
 				{
-					if (base.GetComponent<Character>() != null)
+					if (GetComponent<Character>() != null)
 					{
-						base.GetComponent<Character>().LieDown(false);
+						GetComponent<Character>().LieDown(false);
 						withBounce = false;
 					}
 				}
 			}
 			else
 			{
-				base.transform.parent = ((UnityEngine.Component)targetSurface).gameObject.transform;
+				transform.parent = targetSurface.gameObject.transform;
 				
 				targetYPos = targetSurface.BottomEdge() - this.Center().y + itemBounds.extents.y;
 				
@@ -1110,11 +1102,11 @@ public class DraggableItem : TappableItem, IInputReceiver
 					{
 						float itemBottomY = targetYPos - itemBounds.extents.y + this.Center().y;
 
-						if (base.transform.position.x - itemBounds.extents.x < targetSurface.LeftmostPointAtYPos(itemBottomY))
+						if (transform.position.x - itemBounds.extents.x < targetSurface.LeftmostPointAtYPos(itemBottomY))
 						{
 							targetXPos = targetSurface.LeftmostPointAtYPos(itemBottomY) + itemBounds.extents.x;
 						}
-						else if (base.transform.position.x + itemBounds.extents.x > targetSurface.RightmostPointAtYPos(itemBottomY))
+						else if (transform.position.x + itemBounds.extents.x > targetSurface.RightmostPointAtYPos(itemBottomY))
 						{
 							targetXPos = targetSurface.RightmostPointAtYPos(itemBottomY) - itemBounds.extents.x;
 						}
@@ -1124,8 +1116,8 @@ public class DraggableItem : TappableItem, IInputReceiver
 		}
 		else
 		{
-			UnityEngine.Debug.Log("Couldn't find surface");
-			targetYPos = base.transform.position.y;
+			Debug.Log("Couldn't find surface");
+			targetYPos = transform.position.y;
 			return;
 		}
 		
@@ -1134,12 +1126,12 @@ public class DraggableItem : TappableItem, IInputReceiver
 		if (!(this is DraggableCharacter) && !(targetSurface is ContainerSurface) && !(targetSurface is LakeSurface)
 			&& !(targetSurface is ChairSurface) && !(targetSurface is StackableSurface))
 		{
-			BaseCharacter character = SurfaceManager.Instance.LowestCharacterAtPosition(new UnityEngine.Vector3(base.transform.position.x, targetYPos, base.transform.position.z));
-			if (character != null && character != base.gameObject.GetComponent<BaseCharacter>())
+			BaseCharacter character = SurfaceManager.Instance.LowestCharacterAtPosition(new Vector3(transform.position.x, targetYPos, transform.position.z));
+			if (character != null && character != gameObject.GetComponent<BaseCharacter>())
 			{
 				float itemOffset = itemBounds.extents.y - this.Center().y - 0.05f;
 				
-				targetYPos = ((UnityEngine.Component)character).gameObject.GetComponent<DraggableItem>().GetBottomPos() + itemOffset;
+				targetYPos = character.gameObject.GetComponent<DraggableItem>().GetBottomPos() + itemOffset;
 				
 				if (targetYPos - itemOffset < targetSurface.BottomEdge())
 				{
@@ -1152,9 +1144,9 @@ public class DraggableItem : TappableItem, IInputReceiver
 				}
 			}
 			// Don't place object on other containers
-			ContainerSurface container = SurfaceManager.Instance.LowestContainerAtPosition(new UnityEngine.Vector3(base.transform.position.x, targetYPos - itemBounds.extents.y + this.Center().y, base.transform.position.z));
+			ContainerSurface container = SurfaceManager.Instance.LowestContainerAtPosition(new Vector3(transform.position.x, targetYPos - itemBounds.extents.y + this.Center().y, transform.position.z));
 			
-			if (!(targetSurface is ContainerSurface) && container != null && base.GetComponent<Surface>() != container)
+			if (!(targetSurface is ContainerSurface) && container != null && GetComponent<Surface>() != container)
 			{
 				float itemOffset = itemBounds.extents.y - this.Center().y - 0.05f;
 				targetYPos = container.BottomEdge() + itemOffset;
@@ -1187,8 +1179,8 @@ public class DraggableItem : TappableItem, IInputReceiver
 		}
 		else if (targetSurface is HookSurface)
 		{
-			UnityEngine.Vector3 moveTo = ((HookSurface)targetSurface).hookPosition;
-			moveTo = new UnityEngine.Vector3(moveTo.x, moveTo.y - itemBounds.extents.y, moveTo.z);
+			Vector3 moveTo = ((HookSurface)targetSurface).hookPosition;
+			moveTo = new Vector3(moveTo.x, moveTo.y - itemBounds.extents.y, moveTo.z);
 			
 			targetSurface.AddToSurface(this, moveTo.y);
 			this.animationController.RunMoveToPositionAnimation(this, moveTo);
@@ -1205,28 +1197,28 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </summary>
 	public virtual void RemoveItemFromSurface()
 	{
-		if (base.transform.parent == null || ((UnityEngine.Component)base.transform.parent).GetComponent<Surface>() == null)
+		if (transform.parent == null || transform.parent.GetComponent<Surface>() == null)
 		{
 			return ;
 		}
 			
-		this.previousSurface = ((UnityEngine.Component)base.transform.parent).GetComponent<Surface>();
+		this.previousSurface = transform.parent.GetComponent<Surface>();
 		
 		// save off bounds on sidewalk
-		if (Utilities.Instance.GetSidewalkSurface() != null && base.transform.IsChildOf(Utilities.Instance.GetSidewalkSurface().transform))
+		if (Utilities.Instance.GetSidewalkSurface() != null && transform.IsChildOf(Utilities.Instance.GetSidewalkSurface().transform))
 		{
 			Utilities.Instance.RemovedFromSidewalk(this);
 		} 
 		
-		if (base.GetComponent<Instrument>())
+		if (GetComponent<Instrument>())
 		{
-			base.GetComponent<Instrument>().stopSound();
+			GetComponent<Instrument>().stopSound();
 		}
 		
-		DraggableHat draggableHatAsked = this as DraggableHat;
-		if (draggableHatAsked && base.gameObject.GetComponent<HatSurface>() != null && base.gameObject.GetComponent<HatSurface>().AttachedToCharacter() != null)
+		DraggableHat hat = this as DraggableHat;
+		if (hat && gameObject.GetComponent<HatSurface>() != null && gameObject.GetComponent<HatSurface>().AttachedToCharacter() != null)
 		{
-			base.gameObject.GetComponent<HatSurface>().AttachedToCharacter().RemoveHat(base.gameObject);
+			gameObject.GetComponent<HatSurface>().AttachedToCharacter().RemoveHat(gameObject);
 		}
 		
 		if (this.previousSurface != null)
@@ -1240,39 +1232,39 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </summary>
 	private void HoverAboveHand()
 	{
-		CharacterHandSurface character = null;
+		CharacterHandSurface handSurface = null;
 		
 		Surface surfaceBelow = SurfaceManager.Instance.SurfaceBelowItem(this, true);
 		
 		if (surfaceBelow != null && surfaceBelow is CharacterHandSurface)
 		{
-			character = (CharacterHandSurface)surfaceBelow;
+			handSurface = (CharacterHandSurface)surfaceBelow;
 		}
 		
-		if (character != null && character.leftHand && character.character.ItemInLeftHand != null)
+		if (handSurface != null && handSurface.leftHand && handSurface.character.ItemInLeftHand != null)
 		{
-			character = null;
+			handSurface = null;
 		}
-		else if (character != null && !character.leftHand && character.character.ItemInRightHand != null)
+		else if (handSurface != null && !handSurface.leftHand && handSurface.character.ItemInRightHand != null)
 		{
-			character = null;
+			handSurface = null;
 		}
-		else if (character != null && character.character.isSleeping)
+		else if (handSurface != null && handSurface.character.isSleeping)
 		{
-			character = null;
+			handSurface = null;
 		}
-		if (character != null)
+		if (handSurface != null)
 		{
-			if (hoveringAboveCharacter != null && hoveringAboveCharacter != character.character)
+			if (hoveringAboveCharacter != null && hoveringAboveCharacter != handSurface.character)
 			{
 				StopHovering();
 			}
 			
-			if (character.leftHand && !hoveringAboveLeftHand)
+			if (handSurface.leftHand && !hoveringAboveLeftHand)
 			{
-				character.character.ItemIsHoveringAboveLeftHand(base.gameObject);
+				handSurface.character.ItemIsHoveringAboveLeftHand(gameObject);
 				
-				hoveringAboveCharacter = character.character;
+				hoveringAboveCharacter = handSurface.character;
 				hoveringAboveLeftHand = true;
 				
 				if (hoveringAboveRightHand)
@@ -1281,11 +1273,11 @@ public class DraggableItem : TappableItem, IInputReceiver
 					hoveringAboveRightHand = false;
 				}
 			}
-			else if (!character.leftHand && !hoveringAboveRightHand)
+			else if (!handSurface.leftHand && !hoveringAboveRightHand)
 			{
-				character.character.ItemIsHoveringAboveRightHand(base.gameObject);
+				handSurface.character.ItemIsHoveringAboveRightHand(gameObject);
 				
-				hoveringAboveCharacter = character.character;
+				hoveringAboveCharacter = handSurface.character;
 				hoveringAboveRightHand = true;
 				
 				if (hoveringAboveLeftHand)
@@ -1348,10 +1340,10 @@ public class DraggableItem : TappableItem, IInputReceiver
 	public float MinYPosition()
 	{
 		// Limit to the height of the lake
-		float lowestPointInLake = this.ScreenToGamePoint(new UnityEngine.Vector3(0.000000f, 5.000000f, 0.000000f)).y;
+		float lowestPointInLake = this.ScreenToGamePoint(new Vector3(0f, 5f, 0f)).y;
 		if ( Utilities.Instance.SidewalkIsVisible())
 		{
-			lowestPointInLake = this.ScreenToGamePoint(new UnityEngine.Vector3(0.000000f, 10.000000f, 0.000000f)).y;
+			lowestPointInLake = this.ScreenToGamePoint(new Vector3(0f, 10f, 0f)).y;
 		}
 		
 		return lowestPointInLake;
@@ -1364,13 +1356,13 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </summary>
 	public void RotateToAngle(float zAngle)
 	{
-		if (zAngle == 360.000000f)
+		if (zAngle == 360f)
 		{
-			zAngle = 0.000000f;
+			zAngle = 0f;
 		}
 		
-		rotateTo = UnityEngine.Quaternion.identity;
-		rotateTo.eulerAngles = new UnityEngine.Vector3(0f, 0f, zAngle);
+		rotateTo = Quaternion.identity;
+		rotateTo.eulerAngles = new Vector3(0f, 0f, zAngle);
 	}
 	
 	/// <param name="freeze">
@@ -1380,7 +1372,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </summary>
 	public void FreezeRotation(bool freeze)
 	{
-		DraggableItem[] allItems = base.GetComponentsInChildren<DraggableItem>();
+		DraggableItem[] allItems = GetComponentsInChildren<DraggableItem>();
 		foreach (DraggableItem item in allItems)
 		{
 			item.rotationFrozen = freeze;
@@ -1418,9 +1410,9 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </param>
 	/// Bounds on surface.
 	/// </summary>
-	public override UnityEngine.Bounds BoundsOnSurface(Surface surface)
+	public override Bounds BoundsOnSurface(Surface surface)
 	{
-		float rotationOnSurface = 0.000000f;
+		float rotationOnSurface = 0f;
 		if (surface is ContainerSurface || surface is BreadBasketSurface)
 		{
 			rotationOnSurface = this.rotationInContainer;
@@ -1438,8 +1430,8 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </summary>
 	public void CancelAllAnimations()
 	{
-		UnityEngine.Vector3 newPosition = this.transform.position;
-		if (this.isInTheWater && !this.ItemShouldSink() && this.animationController.GetPositionBeforeFloating() != UnityEngine.Vector3.zero)
+		Vector3 newPosition = this.transform.position;
+		if (this.isInTheWater && !this.ItemShouldSink() && this.animationController.GetPositionBeforeFloating() != Vector3.zero)
 		{
 			newPosition = this.animationController.GetPositionBeforeFloating();
 		}
@@ -1479,44 +1471,44 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </summary>
 	public void CancelDrag()
 	{
-		UnityEngine.Debug.Log("Cancel drag for " + base.gameObject.name + ", setting parent to " + previousSurface);
+		Debug.Log("Cancel drag for " + gameObject.name + ", setting parent to " + previousSurface);
 		
 		this.CancelAllAnimations();
 		
 		if (this.previousSurface != null)
 		{
-			base.transform.parent = ((UnityEngine.Component)previousSurface).gameObject.transform;
+			transform.parent = previousSurface.gameObject.transform;
 		}
 		else
 		{
-			base.transform.parent = defaultParentTransform;
+			transform.parent = defaultParentTransform;
 		}
 		
-		base.transform.position = positionBeforeDrag;
+		transform.position = positionBeforeDrag;
 	}
 	
 	/// <summary>
 	///  Looks for an edible item under this item and returns the item they combine into, if any
 	/// </summary>
-	public UnityEngine.GameObject ReplaceWithCombo()
+	public GameObject ReplaceWithCombo()
 	{
 		if (this is DraggableCharacter)
 		{
 			return null;
 		}
 		
-		UnityEngine.RaycastHit2D[] hits = UnityEngine.Physics2D.RaycastAll(base.transform.position, new UnityEngine.Vector2(0f, 0f), 300.000000f);
-		UnityEngine.GameObject combinedItem = null;
+		RaycastHit2D[] hits = Physics2D.RaycastAll(transform.position, new Vector2(0f, 0f), 300f);
+		GameObject combinedItem = null;
 			
-		foreach (UnityEngine.RaycastHit2D hitInfo in hits)
+		foreach (RaycastHit2D hitInfo in hits)
 		{
 			// Check if the item is an item in the game
-			DraggableItem item = ((UnityEngine.Component)hitInfo.collider).gameObject.GetComponent<DraggableItem>();
+			DraggableItem item = hitInfo.collider.gameObject.GetComponent<DraggableItem>();
 			
 			if (item is DraggableItem)
 			{
 				// Check if the item is on top of a container behind the door
-				if (((UnityEngine.Component)hitInfo.collider).gameObject.transform.parent != null && SurfaceManager.Instance.DoorIsInFrontOfSurface(((UnityEngine.Component)hitInfo.collider).gameObject.transform.parent.GetComponent<Surface>()))
+				if (hitInfo.collider.gameObject.transform.parent != null && SurfaceManager.Instance.DoorIsInFrontOfSurface(hitInfo.collider.gameObject.transform.parent.GetComponent<Surface>()))
 				{
 					continue;
 				}
@@ -1525,8 +1517,8 @@ public class DraggableItem : TappableItem, IInputReceiver
 				if (item.isEdible)
 				{
 					// Check if there is a hit
-					combinedItem = RecipeBank.getCombineToRecipe(((UnityEngine.Component)base.transform).gameObject, ((UnityEngine.Component)hitInfo.collider).gameObject);
-					if (combinedItem is UnityEngine.GameObject)
+					combinedItem = RecipeBank.getCombineToRecipe(transform.gameObject, hitInfo.collider.gameObject);
+					if (combinedItem is GameObject)
 					{
 						return combinedItem;
 					}
@@ -1542,16 +1534,16 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </summary>
 	public bool TryToSetAlteredState()
 	{
-		UnityEngine.RaycastHit2D[] hits = UnityEngine.Physics2D.RaycastAll(base.transform.position, new UnityEngine.Vector2(0f, 0f), 300.000000f);
+		RaycastHit2D[] hits = Physics2D.RaycastAll(transform.position, new Vector2(0f, 0f), 300f);
 		
-		foreach (UnityEngine.RaycastHit2D hitInfo in hits)
+		foreach (RaycastHit2D hitInfo in hits)
 		{
 			// Check if the item is an item in the game
-			DraggableItem item = ((UnityEngine.Component)hitInfo.collider).gameObject.GetComponent<DraggableItem>();
+			DraggableItem item = hitInfo.collider.gameObject.GetComponent<DraggableItem>();
 			
 			if (item is DraggableItem)
 			{
-				return StateChangeRecipeBank.testSetNewState(((UnityEngine.Component)base.transform).gameObject, item.gameObject, false);
+				return StateChangeRecipeBank.testSetNewState(transform.gameObject, item.gameObject, false);
 			}
 		}
 		
@@ -1566,7 +1558,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 		float waterLevel = currentWaterLevel;
 		if (this.isBeingDragged)
 		{
-			float posY = base.transform.position.y;
+			float posY = transform.position.y;
 			if (this.ItemShouldSink())
 			{
 				posY = 100f;
@@ -1575,7 +1567,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 			waterLevel = currentWaterLevel;
 		}
 		
-		waterLevel -= UnityEngine.Camera.main.transform.position.y;
+		waterLevel -= Camera.main.transform.position.y;
 		waterLevel /= Camera.main.orthographicSize;
 		return waterLevel;
 	}
@@ -1597,7 +1589,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 			}
 			previousWaterLevelPos = newWaterLevelPos;
 			
-			SpriteRenderer[] spriteRenderers = base.gameObject.transform.GetComponentsInChildren<SpriteRenderer>();
+			SpriteRenderer[] spriteRenderers = gameObject.transform.GetComponentsInChildren<SpriteRenderer>();
 			foreach(SpriteRenderer spriteRenderer in spriteRenderers)
 			{
 				spriteRenderer.sharedMaterial.SetFloat("_WaterLevel", newWaterLevelPos);
@@ -1610,12 +1602,12 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </summary>
 	public virtual void AddWaterMaterial()
 	{
-		if (base.gameObject.GetComponent<UnityEngine.SpriteRenderer>() != null && (base.gameObject.GetComponent<UnityEngine.SpriteRenderer>().sharedMaterial).name != "Sprites/Sprites-In-Lake")
+		if (gameObject.GetComponent<SpriteRenderer>() != null && (gameObject.GetComponent<SpriteRenderer>().sharedMaterial).name != "Sprites/Sprites-In-Lake")
 		{
-			originalMaterial = base.gameObject.GetComponent<UnityEngine.SpriteRenderer>().sharedMaterial;
+			originalMaterial = gameObject.GetComponent<SpriteRenderer>().sharedMaterial;
 		}
 		
-		SpriteRenderer[] spriteRenderers = base.gameObject.transform.GetComponentsInChildren<SpriteRenderer>();
+		SpriteRenderer[] spriteRenderers = gameObject.transform.GetComponentsInChildren<SpriteRenderer>();
 		foreach(SpriteRenderer spriteRenderer in spriteRenderers)
 		{
 			if ((spriteRenderer.sharedMaterial).name != "Sprites/Sprites-In-Lake")
@@ -1645,7 +1637,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 			return;
 		}
 		
-		SpriteRenderer[] spriteRenderers = base.gameObject.transform.GetComponentsInChildren<SpriteRenderer>();
+		SpriteRenderer[] spriteRenderers = gameObject.transform.GetComponentsInChildren<SpriteRenderer>();
 		foreach(SpriteRenderer spriteRenderer in spriteRenderers)
 		{
 			if (spriteRenderer.gameObject.name == "WaterLine") continue;
@@ -1671,7 +1663,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 			this.SortItemsOnLake();
 			
 			// If the item was dropped onto the lake, parent it to the item so it will move.
-			waterLine.transform.parent = base.transform;
+			waterLine.transform.parent = transform;
 				
 			if (initialSorting)
 			{
@@ -1687,7 +1679,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	private void SetupWaterLineWithSpriteName(string spriteName)
 	{
 		string animAtlasPath = "Graphics/Park/Animations_SUFFIX/Animations_3";
-		UnityEngine.GameObject effect = null;
+		GameObject effect = null;
 		
 		if (waterLine == null)
 		{
@@ -1701,11 +1693,11 @@ public class DraggableItem : TappableItem, IInputReceiver
 		if (ItemShouldSink())
 		{
 			// Clear the sprite animations in case they were used for surfacing earlier
-			effect.GetComponent<UnityEngine.SpriteRenderer>().sprite = null;
+			effect.GetComponent<SpriteRenderer>().sprite = null;
 		}
 		else
 		{
-			effect.GetComponent<UnityEngine.SpriteRenderer>().sortingOrder = this.GetSortingOrder() + 1;
+			effect.GetComponent<SpriteRenderer>().sortingOrder = this.GetSortingOrder() + 1;
 			AnimatedSprite anim = effect.GetComponent<AnimatedSprite>();
 			if (anim == null)
 			{
@@ -1716,7 +1708,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 			anim.iPadhdAnimAtlasPath = animAtlasPath.Replace("_SUFFIX", "_iPadhd");
 			anim.loop = true;
 			
-			Material lakeEffectMaterial = (Material)UnityEngine.Resources.Load("Materials/LakeEffectMaterial");
+			Material lakeEffectMaterial = (Material)Resources.Load("Materials/LakeEffectMaterial");
 			
 			SpriteTextureLoader textureLoader = effect.GetComponent<SpriteTextureLoader>();
 			if(textureLoader.spriteName != spriteName)
@@ -1748,22 +1740,22 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </summary>
 	public void RunExitSplash()
 	{
-		if (base.transform.parent == null)
+		if (transform.parent == null)
 		{
 			return ;
 		}
 		
-		LakeSurface lakeSurface = base.transform.parent.gameObject.GetComponent<LakeSurface>();
+		LakeSurface lakeSurface = transform.parent.gameObject.GetComponent<LakeSurface>();
 		if (lakeSurface == null)
 		{
 			return ;
 		}
 		
-		float pointOnLake = lakeSurface.ClosestYPositionWithinSurface(base.transform.position.x, base.transform.position.y + this.Center().y, base.transform.position.y, this.ItemSize().x);
+		float pointOnLake = lakeSurface.ClosestYPositionWithinSurface(transform.position.x, transform.position.y + this.Center().y, transform.position.y, this.ItemSize().x);
 		pointOnLake -= 0.3f;
 		
 		// Set waterline position for animations
-		UnityEngine.Vector3 positionForSplashes = new UnityEngine.Vector3(base.transform.position.x, pointOnLake, 0f);
+		Vector3 positionForSplashes = new Vector3(transform.position.x, pointOnLake, 0f);
 		
 		waterLine.transform.position = positionForSplashes;
 		
@@ -1771,14 +1763,14 @@ public class DraggableItem : TappableItem, IInputReceiver
 		
 		// use a split water line graphic to handle the waterline rippling
 		this.SetupWaterLineWithSpriteName("Character_WaterLineSplash_00");
-		waterLine.transform.parent = base.transform.parent;
-		waterLine.transform.eulerAngles = UnityEngine.Vector3.zero;
+		waterLine.transform.parent = transform.parent;
+		waterLine.transform.eulerAngles = Vector3.zero;
 		AnimatedSprite anim = waterLine.GetComponent<AnimatedSprite>();
 		if (anim != null)
 		{
 			anim.loop = false;
 		}
-		base.StartCoroutine(this.RemoveGameObjectAfterDelay(waterLine, 2f));
+		StartCoroutine(this.RemoveGameObjectAfterDelay(waterLine, 2f));
 		this.waterLine = null;
 	}
 
@@ -1787,7 +1779,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </summary>
 	public void RemoveWaterLine()
 	{
-		base.StartCoroutine(this.RemoveGameObjectAfterDelay(waterLine, 0f));
+		StartCoroutine(this.RemoveGameObjectAfterDelay(waterLine, 0f));
 		this.waterLine = null;
 	}
 	
@@ -1799,9 +1791,9 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </param>
 	/// Removes the game object after delay.
 	/// </summary>
-	private IEnumerator RemoveGameObjectAfterDelay(UnityEngine.GameObject go, float delay)
+	private IEnumerator RemoveGameObjectAfterDelay(GameObject go, float delay)
 	{
-		yield return new UnityEngine.WaitForSeconds(delay);
+		yield return new WaitForSeconds(delay);
 		Destroy(go);
 	}
 	
@@ -1810,7 +1802,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </param>
 	/// Setups the splash animations.
 	/// </summary>
-	private void SetupSplashAnimations(UnityEngine.Vector3 positionForSplashes)
+	private void SetupSplashAnimations(Vector3 positionForSplashes)
 	{
 		if (waterLine == null)
 		{
@@ -1822,10 +1814,10 @@ public class DraggableItem : TappableItem, IInputReceiver
 		
 		string animAtlasPath = "Graphics/Park/Animations_SUFFIX/Animations_4";
 		string spriteName = "Circles1_00";
-		UnityEngine.GameObject effect = Utilities.Instance.CreateGameObjectWithSprite(animAtlasPath, spriteName);
-		effect.GetComponent<UnityEngine.SpriteRenderer>().sortingOrder = this.GetSortingOrder() + 1;
+		GameObject effect = Utilities.Instance.CreateGameObjectWithSprite(animAtlasPath, spriteName);
+		effect.GetComponent<SpriteRenderer>().sortingOrder = this.GetSortingOrder() + 1;
 		
-		UnityEngine.Material lakeEffectMaterial = (Material)UnityEngine.Resources.Load("Materials/LakeEffectMaterial");
+		Material lakeEffectMaterial = (Material)Resources.Load("Materials/LakeEffectMaterial");
 		effect.GetComponent<SpriteTextureLoader>().SetCustomMaterial(lakeEffectMaterial);
 		AnimatedSprite anim = effect.AddComponent<AnimatedSprite>();
 		anim.sdAnimAtlasPath = animAtlasPath.Replace("_SUFFIX", "_sd");
@@ -1838,8 +1830,8 @@ public class DraggableItem : TappableItem, IInputReceiver
 		
 		animAtlasPath = "Graphics/Park/Animations_SUFFIX/Animations_4";
 		spriteName = "Circles2_00";
-		UnityEngine.GameObject effect2 = Utilities.Instance.CreateGameObjectWithSprite(animAtlasPath, spriteName);
-		effect2.GetComponent<UnityEngine.SpriteRenderer>().sortingOrder = this.GetSortingOrder() + 1;
+		GameObject effect2 = Utilities.Instance.CreateGameObjectWithSprite(animAtlasPath, spriteName);
+		effect2.GetComponent<SpriteRenderer>().sortingOrder = this.GetSortingOrder() + 1;
 
 		effect2.GetComponent<SpriteTextureLoader>().SetCustomMaterial(lakeEffectMaterial);
 		
@@ -1862,8 +1854,8 @@ public class DraggableItem : TappableItem, IInputReceiver
 		effect2.gameObject.GetComponent<LightReceiver>().OnLightingChanged(new LightingEvent());
 		
 		// Cleanup circles after a while
-		base.StartCoroutine(this.RemoveGameObjectAfterDelay(effect, 3f));
-		base.StartCoroutine(this.RemoveGameObjectAfterDelay(effect2, 3f));
+		StartCoroutine(this.RemoveGameObjectAfterDelay(effect, 3f));
+		StartCoroutine(this.RemoveGameObjectAfterDelay(effect2, 3f));
 		
 		lastSplash = Time.time;
 	}
@@ -1882,15 +1874,15 @@ public class DraggableItem : TappableItem, IInputReceiver
 		
 		string animAtlasPath = "Graphics/Park/Animations_SUFFIX/Animations_3";
 		string spriteName = "DragRipples1_00";
-		UnityEngine.GameObject effect = Utilities.Instance.CreateGameObjectWithSprite(animAtlasPath, spriteName);
-		effect.GetComponent<UnityEngine.SpriteRenderer>().sortingOrder = this.GetSortingOrder() - 1;
+		GameObject effect = Utilities.Instance.CreateGameObjectWithSprite(animAtlasPath, spriteName);
+		effect.GetComponent<SpriteRenderer>().sortingOrder = this.GetSortingOrder() - 1;
 		AnimatedSprite anim = effect.AddComponent<AnimatedSprite>();
 		anim.sdAnimAtlasPath = animAtlasPath.Replace("_SUFFIX", "_sd");
 		anim.hdAnimAtlasPath = animAtlasPath.Replace("_SUFFIX", "_hd");
 		anim.iPadhdAnimAtlasPath = animAtlasPath.Replace("_SUFFIX", "_iPadhd");
 		anim.animAtlasPath = animAtlasPath.Replace("SUFFIX", Utilities.Instance.TextureSuffix());
 		anim.ToggleState();
-		UnityEngine.Material lakeEffectMaterial = (Material)Resources.Load("Materials/LakeEffectMaterial");
+		Material lakeEffectMaterial = (Material)Resources.Load("Materials/LakeEffectMaterial");
 		effect.GetComponent<SpriteTextureLoader>().SetCustomMaterial(lakeEffectMaterial);
 		
 		effect.name = "Ripple1";
@@ -1898,7 +1890,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 		
 		if (dir > 0f)
 		{
-			effect.transform.localScale = new UnityEngine.Vector3(-1f, 1f, 1f);
+			effect.transform.localScale = new Vector3(-1f, 1f, 1f);
 		}
 		
 		if (effect.GetComponent<LightReceiver>() == null) effect.AddComponent<LightReceiver>();
@@ -1934,7 +1926,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 			
 			float force = startPositionY - positionY;
 			
-			UnityEngine.Vector3 positionForSplashes = GetPositionForSplashes();
+			Vector3 positionForSplashes = GetPositionForSplashes();
 			if (!enteringScene)
 			{
 				this.SetupSplashAnimations(positionForSplashes);
@@ -1969,19 +1961,19 @@ public class DraggableItem : TappableItem, IInputReceiver
 					AudioParams.Create(splashSoundAsset, null, 1f, false, 0f, 1f, 60f, 3f, 0f, 0f, 113f, "")
 				);
 				
-				ParticleSystem particles = ParticleManager.addEffect(waterLine.gameObject, waterParticlesAsset, new UnityEngine.Vector2(0f, - 0.15f), 0);
-				base.StartCoroutine(CleanupParticlesAfterDelay(particles, 2f));
+				ParticleSystem particles = ParticleManager.addEffect(waterLine.gameObject, waterParticlesAsset, new Vector2(0f, -0.15f), 0);
+				StartCoroutine(CleanupParticlesAfterDelay(particles, 2f));
 			}
 			
-			if (base.GetComponent<ToggleRadio>())
+			if (GetComponent<ToggleRadio>())
 			{
-				base.GetComponent<ToggleRadio>().AddUnderWaterEffect();
+				GetComponent<ToggleRadio>().AddUnderWaterEffect();
 			}
 			
 			// add new purple color
-			if (this.ItemShouldSink() && base.GetComponent<DrinkContainerSurface>() != null && base.GetComponent<DrinkContainerSurface>().numberOfDrinkServings == 0)
+			if (this.ItemShouldSink() && GetComponent<DrinkContainerSurface>() != null && GetComponent<DrinkContainerSurface>().numberOfDrinkServings == 0)
 			{
-				base.GetComponent<DrinkContainerSurface>().RefillDrinkItem(new UnityEngine.Color(0.4f, 0.84f, 0.8f, 0.8f));
+				GetComponent<DrinkContainerSurface>().RefillDrinkItem(new Color(0.4f, 0.84f, 0.8f, 0.8f));
 			}
 			
 			this.AddWaterMaterial();
@@ -2002,9 +1994,9 @@ public class DraggableItem : TappableItem, IInputReceiver
 			
 			this.ResetMaterial();
 			
-			if (base.transform.GetComponent<ToggleRadio>())
+			if (transform.GetComponent<ToggleRadio>())
 			{
-				base.transform.GetComponent<ToggleRadio>().RemoveUnderWaterEffect();
+				transform.GetComponent<ToggleRadio>().RemoveUnderWaterEffect();
 			}
 		}
 	}
@@ -2018,14 +2010,14 @@ public class DraggableItem : TappableItem, IInputReceiver
 		
 		if (waterLine != null)
 		{
-			waterLine.GetComponent<UnityEngine.SpriteRenderer>().sortingOrder = order + 1;
+			waterLine.GetComponent<SpriteRenderer>().sortingOrder = order + 1;
 		}
 	}
 	
 	/// <returns>
 	/// Waterline game object
 	/// </returns>
-	public UnityEngine.GameObject GetWaterLine()
+	public GameObject GetWaterLine()
 	{
 		return this.waterLine;
 	}
@@ -2042,23 +2034,23 @@ public class DraggableItem : TappableItem, IInputReceiver
 
 		bool isInTheLake = true;
 
-		float itemWidth = base.gameObject.GetComponent<UnityEngine.BoxCollider2D>().size.x;
-		float itemHeight = base.gameObject.GetComponent<UnityEngine.BoxCollider2D>().size.y;
+		float itemWidth = gameObject.GetComponent<BoxCollider2D>().size.x;
+		float itemHeight = gameObject.GetComponent<BoxCollider2D>().size.y;
 		
-		UnityEngine.Vector2 waterLineCenter = (UnityEngine.Vector2)GetWaterLine().transform.position;
+		Vector2 waterLineCenter = GetWaterLine().transform.position;
 		
-		UnityEngine.Vector3 waterLinePointLeft = new UnityEngine.Vector3(waterLineCenter.x - itemWidth * 0.5f, waterLineCenter.y, 0f);
-		UnityEngine.Vector3 waterLinePointRight = new UnityEngine.Vector3(waterLineCenter.x + itemWidth * 0.5f, waterLineCenter.y, 0f);
+		Vector3 waterLinePointLeft = new Vector3(waterLineCenter.x - itemWidth * 0.5f, waterLineCenter.y, 0f);
+		Vector3 waterLinePointRight = new Vector3(waterLineCenter.x + itemWidth * 0.5f, waterLineCenter.y, 0f);
 		
-		UnityEngine.Vector3 lakeTopPointLeft = new UnityEngine.Vector3(base.transform.position.x - itemWidth * 0.5f, base.transform.position.y + this.Center().y - this.ItemSize().y * 0.5f, 0f);
-		UnityEngine.Vector3 lakeBottomPointRight = new UnityEngine.Vector3(base.transform.position.x + itemWidth * 0.5f, base.transform.position.y + this.Center().y - this.ItemSize().y * 0.5f, 0f);
+		Vector3 itemBottomPointLeft = new Vector3(transform.position.x - itemWidth * 0.5f, transform.position.y + this.Center().y - this.ItemSize().y * 0.5f, 0f);
+		Vector3 itemBottomPointRight = new Vector3(transform.position.x + itemWidth * 0.5f, transform.position.y + this.Center().y - this.ItemSize().y * 0.5f, 0f);
 		
 		
 		if (this.ItemShouldSink())
 		{
-			waterLineCenter = (UnityEngine.Vector2)base.transform.position;
+			waterLineCenter = transform.position;
 			// Check if the middle point is inside the lake
-			UnityEngine.Vector3 itemCenterPoint = new UnityEngine.Vector3(waterLineCenter.x, waterLineCenter.y - itemHeight * 0.5f - 0.2f, 0f);
+			Vector3 itemCenterPoint = new Vector3(waterLineCenter.x, waterLineCenter.y - itemHeight * 0.5f - 0.2f, 0f);
 			if (!this.PointIsInWater(itemCenterPoint, this.ItemShouldSink()))
 			{
 				isInTheLake = false;
@@ -2075,11 +2067,11 @@ public class DraggableItem : TappableItem, IInputReceiver
 			{
 				isInTheLake = false;
 			}
-			if (!this.PointIsInWater(lakeTopPointLeft, this.ItemShouldSink()))
+			if (!this.PointIsInWater(itemBottomPointLeft, this.ItemShouldSink()))
 			{
 				isInTheLake = false;
 			}
-			if (!this.PointIsInWater(lakeBottomPointRight, this.ItemShouldSink()))
+			if (!this.PointIsInWater(itemBottomPointRight, this.ItemShouldSink()))
 			{
 				isInTheLake = false;
 			}
@@ -2098,14 +2090,14 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// <summary>
 	/// Checks if the provided position is on the lake
 	/// </summary>
-	private bool PointIsInWater(UnityEngine.Vector3 pos, bool underWater)
+	private bool PointIsInWater(Vector3 pos, bool underWater)
 	{
-		UnityEngine.RaycastHit2D[] hits = UnityEngine.Physics2D.RaycastAll(pos, new UnityEngine.Vector2(0f, 0f));
+		RaycastHit2D[] hits = Physics2D.RaycastAll(pos, new Vector2(0f, 0f));
 		bool success = false;
 		
-		foreach (UnityEngine.RaycastHit2D hitInfo in hits)
+		foreach (RaycastHit2D hitInfo in hits)
 		{
-			if (!underWater && ((UnityEngine.Component)hitInfo.collider).gameObject.GetComponent<LakeSurface>() != null || underWater && ((UnityEngine.Component)hitInfo.collider).gameObject.name == "BottomArea")
+			if (!underWater && hitInfo.collider.gameObject.GetComponent<LakeSurface>() != null || underWater && hitInfo.collider.gameObject.name == "BottomArea")
 			{
 				success = true;
 				break;
@@ -2120,9 +2112,9 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </summary>
 	public void SortItemsOnLake()
 	{
-		if (base.transform.parent != null && ((UnityEngine.Component)base.transform.parent).gameObject.GetComponent<LakeSurface>() != null)
+		if (transform.parent != null && transform.parent.gameObject.GetComponent<LakeSurface>() != null)
 		{
-			((UnityEngine.Component)base.transform.parent).gameObject.GetComponent<LakeSurface>().SortItems();
+			transform.parent.gameObject.GetComponent<LakeSurface>().SortItems();
 		}
 	}
 	
@@ -2145,7 +2137,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	public  IEnumerator StartFloatingAnimationAfterDelay()
 	{
 		float secondsDelay = UnityEngine.Random.Range(0.1f, 0.6f);
-		yield return new UnityEngine.WaitForSeconds(secondsDelay);
+		yield return new WaitForSeconds(secondsDelay);
 		StartFloatingAnimation();
 	}
 	
@@ -2154,7 +2146,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </param>
 	/// Rotates the while dragged in water.
 	/// </summary>
-	public void RotateWhileDraggedInWater(UnityEngine.Vector3 delta)
+	public void RotateWhileDraggedInWater(Vector3 delta)
 	{
 		if (waterDrag && waterDrag.source)
 		{
@@ -2189,8 +2181,8 @@ public class DraggableItem : TappableItem, IInputReceiver
 					{
 						particleAssetName = "LakeSplashParticles_Drag_toLeft";
 					}
-					ParticleSystem particles = ParticleManager.addEffect(GetWaterLine().gameObject, particleAssetName, new UnityEngine.Vector2(0f, - 0.15f), 0);
-					base.StartCoroutine(this.CleanupParticlesAfterDelay(particles, 2f));
+					ParticleSystem particles = ParticleManager.addEffect(GetWaterLine().gameObject, particleAssetName, new Vector2(0f, -0.15f), 0);
+					StartCoroutine(this.CleanupParticlesAfterDelay(particles, 2f));
 					
 					lastSplash = Time.time;
 				}
@@ -2199,22 +2191,22 @@ public class DraggableItem : TappableItem, IInputReceiver
 		
 		if (this.waterLine != null)
 		{
-			this.waterLine.transform.localScale = new UnityEngine.Vector3(Mathf.Abs(this.waterLine.transform.localScale.x), this.waterLine.transform.localScale.y, 1f);
+			this.waterLine.transform.localScale = new Vector3(Mathf.Abs(this.waterLine.transform.localScale.x), this.waterLine.transform.localScale.y, 1f);
 		}
 		
 		if (Mathf.Abs(draggingSpeed) > 0.1f && ShouldRunAnimations())
 		{
 			this.SetupWaterLineWithSpriteName("Character_WaterLine_Drag_00");
-			if (draggingSpeed > 0.000000f)
+			if (draggingSpeed > 0f)
 			{
 				if (this.waterLine != null)
 				{
-					this.waterLine.transform.localScale = new UnityEngine.Vector3(Mathf.Abs(this.waterLine.transform.localScale.x) * - 1f, this.waterLine.transform.localScale.y, 1f);
+					this.waterLine.transform.localScale = new Vector3(Mathf.Abs(this.waterLine.transform.localScale.x) * -1f, this.waterLine.transform.localScale.y, 1f);
 				}
 			}
 			else if (this.waterLine != null)
 			{
-				this.waterLine.transform.localScale = new UnityEngine.Vector3(Mathf.Abs(this.waterLine.transform.localScale.x), this.waterLine.transform.localScale.y, 1f);
+				this.waterLine.transform.localScale = new Vector3(Mathf.Abs(this.waterLine.transform.localScale.x), this.waterLine.transform.localScale.y, 1f);
 			}
 		}
 		else
@@ -2224,8 +2216,8 @@ public class DraggableItem : TappableItem, IInputReceiver
 		
 		if (this.waterLine != null)
 		{
-			this.waterLine.transform.eulerAngles = UnityEngine.Vector3.zero;
-			UnityEngine.Vector3 waterLinePos = new UnityEngine.Vector3(this.waterLine.transform.position.x, this.GetYPositionForWaterLine(), 0f);
+			this.waterLine.transform.eulerAngles = Vector3.zero;
+			Vector3 waterLinePos = new Vector3(this.waterLine.transform.position.x, this.GetYPositionForWaterLine(), 0f);
 			this.waterLine.transform.position = waterLinePos;
 		}
 	}
@@ -2242,7 +2234,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 		
 		if (force)
 		{
-			transform.localEulerAngles = UnityEngine.Vector3.zero;
+			transform.localEulerAngles = Vector3.zero;
 		}
 		
 		this.SetupWaterLineWithSpriteName("Character_WaterLine_00");
@@ -2255,10 +2247,10 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </summary>
 	public void SetCurrentWaterLevelBasedOnPos(float posY)
 	{
-		float oldWaterLine = currentWaterLevel;
+		float oldWaterLevel = currentWaterLevel;
 		currentWaterLevel = WaterLevelPosBasedOnPos(posY);
 		
-		if (oldWaterLine != currentWaterLevel)
+		if (oldWaterLevel != currentWaterLevel)
 		{
 			UpdateWaterLineScaleAndPosition();
 		}
@@ -2272,11 +2264,11 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </summary>
 	public virtual float WaterLevelPosBasedOnPos(float posY)
 	{
-		float waterLine10PercentAboveBottomOfItem = posY;
-		waterLine10PercentAboveBottomOfItem -= ItemSize().y * 0.3f;
-		waterLine10PercentAboveBottomOfItem += Center().y;
+		float waterLevel = posY;
+		waterLevel -= ItemSize().y * 0.3f;
+		waterLevel += Center().y;
 	
-		return waterLine10PercentAboveBottomOfItem;
+		return waterLevel;
 	}
 	
 	/// <param name="posY">
@@ -2286,10 +2278,10 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </summary>
 	public void ForceCurrentWaterLevel(float posY)
 	{
-		float oldWaterLine = currentWaterLevel;
+		float oldWaterLevel = currentWaterLevel;
 		currentWaterLevel = posY;
 		
-		if (oldWaterLine != currentWaterLevel)
+		if (oldWaterLevel != currentWaterLevel)
 		{
 			UpdateWaterLineScaleAndPosition();
 		}
@@ -2300,13 +2292,13 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </summary>
 	public void UpdateWaterLineScaleAndPosition()
 	{
-		UpdateWaterLineScaleAndPosition(null, null, UnityEngine.Vector3.zero);
+		UpdateWaterLineScaleAndPosition(null, null, Vector3.zero);
 	}
 	
 	/// <summary>
 	/// Updates the width of the water line based on child items currently placed in the container
 	/// </summary>
-	public void UpdateWaterLineScaleAndPosition(DraggableItem ignoreItem, DraggableItem futureItem, UnityEngine.Vector3 positionForFutureItem)
+	public void UpdateWaterLineScaleAndPosition(DraggableItem ignoreItem, DraggableItem futureItem, Vector3 positionForFutureItem)
 	{
 		if (this.waterLine == null)
 		{
@@ -2318,7 +2310,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 		// if this container is animating, cancel the animation and adjust the original position accordingly
 		if (this.animationController != null)
 		{
-			UnityEngine.Vector3 originalPosition = base.transform.position;
+			Vector3 originalPosition = transform.position;
 			wasAnimatingFloatAnim = this.animationController.IsRunningFloatAnim();
 			if (wasAnimatingFloatAnim)
 			{
@@ -2326,17 +2318,17 @@ public class DraggableItem : TappableItem, IInputReceiver
 			}
 			
 			this.animationController.CancelFloatAnim();
-			base.transform.position = originalPosition;
+			transform.position = originalPosition;
 		}
 		
-		UnityEngine.Vector2 waterLineScaleAndXPos = this.GetWaterLineScaleAndXPos(ignoreItem, futureItem, positionForFutureItem);
+		Vector2 waterLineScaleAndXPos = this.GetWaterLineScaleAndXPos(ignoreItem, futureItem, positionForFutureItem);
 		
-		waterLine.transform.localScale = new UnityEngine.Vector3(waterLineScaleAndXPos.x, 1f, 1f);
+		waterLine.transform.localScale = new Vector3(waterLineScaleAndXPos.x, 1f, 1f);
 		float targetXPos = waterLineScaleAndXPos.y;
-		UnityEngine.Debug.DrawLine(new UnityEngine.Vector3(targetXPos, this.currentWaterLevel + 1f, 0f), new UnityEngine.Vector3(targetXPos, this.currentWaterLevel - 1f, 0f), UnityEngine.Color.red);
-		UnityEngine.Debug.DrawLine(new UnityEngine.Vector3(targetXPos - 0.5f, this.currentWaterLevel, 0f), new UnityEngine.Vector3(targetXPos + 0.5f, this.currentWaterLevel, 0f), UnityEngine.Color.green);
+		Debug.DrawLine(new Vector3(targetXPos, this.currentWaterLevel + 1f, 0f), new Vector3(targetXPos, this.currentWaterLevel - 1f, 0f), Color.red);
+		Debug.DrawLine(new Vector3(targetXPos - 0.5f, this.currentWaterLevel, 0f), new Vector3(targetXPos + 0.5f, this.currentWaterLevel, 0f), Color.green);
 
-		UnityEngine.Vector3 waterLinePos = new UnityEngine.Vector3(targetXPos, this.GetYPositionForWaterLine(), 0f);
+		Vector3 waterLinePos = new Vector3(targetXPos, this.GetYPositionForWaterLine(), 0f);
 		waterLine.transform.position = waterLinePos;
 		
 		if (wasAnimatingFloatAnim && this.animationController != null && ShouldRunAnimations())
@@ -2350,14 +2342,14 @@ public class DraggableItem : TappableItem, IInputReceiver
 		return this.currentWaterLevel + 0.18f;
 	}
 	
-	private UnityEngine.Vector2 GetWaterLineScaleAndXPos(DraggableItem ignoreItem, DraggableItem futureItem, UnityEngine.Vector3 positionForFutureItem)
+	private Vector2 GetWaterLineScaleAndXPos(DraggableItem ignoreItem, DraggableItem futureItem, Vector3 positionForFutureItem)
 	{
 		// The base of the container
-		float leftSideX = base.transform.position.x - base.GetComponent<UnityEngine.BoxCollider2D>().size.x * 0.5f;
-		float rightSideX = base.transform.position.x + base.GetComponent<UnityEngine.BoxCollider2D>().size.x * 0.5f;
+		float leftSideX = transform.position.x - GetComponent<BoxCollider2D>().size.x * 0.5f;
+		float rightSideX = transform.position.x + GetComponent<BoxCollider2D>().size.x * 0.5f;
 		
 		// Walk through the children of the container to see how big the water line must be.
-		DraggableItem[] allItems = base.GetComponentsInChildren<DraggableItem>();
+		DraggableItem[] allItems = GetComponentsInChildren<DraggableItem>();
 		foreach (var item in allItems)
 		{
 			if (item == ignoreItem)
@@ -2365,7 +2357,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 				continue;
 			}
 			
-			UnityEngine.Vector3 position = item.transform.position;
+			Vector3 position = item.transform.position;
 			if (item == futureItem)
 			{
 				position = positionForFutureItem;
@@ -2385,8 +2377,8 @@ public class DraggableItem : TappableItem, IInputReceiver
 		}
 		
 		// Calculate how skewed the scale should be, i.e. how much bigger is the left side?
-		float halfLeftWidth = (base.transform.position.x - leftSideX);
-		float halfRightWidth = (rightSideX - base.transform.position.x);
+		float halfLeftWidth = (transform.position.x - leftSideX);
+		float halfRightWidth = (rightSideX - transform.position.x);
 		
 		float totalWidth = halfLeftWidth + halfRightWidth;
 
@@ -2409,19 +2401,18 @@ public class DraggableItem : TappableItem, IInputReceiver
 		float scaleAmount = totalWidth / waterLineWidth;
 		
 		// Re-position the item so that it is centered
-		float newXPos = base.transform.position.x - halfLeftWidth + (totalWidth * 0.5f);
+		float newXPos = transform.position.x - halfLeftWidth + (totalWidth * 0.5f);
 		
-		return new UnityEngine.Vector2(scaleAmount, newXPos);
+		return new Vector2(scaleAmount, newXPos);
 	}
 
-	private UnityEngine.Vector3 GetPositionForSplashes()
+	private Vector3 GetPositionForSplashes()
 	{
-		UnityEngine.Vector2 waterLineScaleAndXPos = this.GetWaterLineScaleAndXPos(null, null, UnityEngine.Vector3.zero);
+		Vector2 waterLineScaleAndXPos = this.GetWaterLineScaleAndXPos(null, null, Vector3.zero);
 		float targetXPos = waterLineScaleAndXPos.y;
-		UnityEngine.Debug.DrawLine(new UnityEngine.Vector3(targetXPos, this.currentWaterLevel + 1f, 0f), new UnityEngine.Vector3(targetXPos, this.currentWaterLevel - 1f, 0f), UnityEngine.Color.red);
+		Debug.DrawLine(new Vector3(targetXPos, this.currentWaterLevel + 1f, 0f), new Vector3(targetXPos, this.currentWaterLevel - 1f, 0f), Color.red);
 
-		UnityEngine.Vector3 positionForSplashes = new UnityEngine.Vector3(targetXPos, this.GetYPositionForWaterLine(), 0f);
-		return positionForSplashes;
+		return new Vector3(targetXPos, this.GetYPositionForWaterLine(), 0f);
 	}
 	
 	/// <param name="system">
@@ -2432,9 +2423,9 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </param>
 	/// Cleanup particle effects after the delay, if they still exist
 	/// </summary>
-	private  IEnumerator CleanupParticlesAfterDelay(UnityEngine.ParticleSystem system, float delay)
+	private  IEnumerator CleanupParticlesAfterDelay(ParticleSystem system, float delay)
 	{
-		yield return new UnityEngine.WaitForSeconds(delay);
+		yield return new WaitForSeconds(delay);
 		
 		if (system == null)
 		{
@@ -2481,7 +2472,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	{
 		if (waterLine != null)
 		{
-			waterLine.transform.eulerAngles = UnityEngine.Vector3.zero;
+			waterLine.transform.eulerAngles = Vector3.zero;
 		}
 	}
 	
@@ -2495,7 +2486,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 			return false;
 		}
 		
-		if (base.gameObject.GetComponent<ContainerSurface>() == null && base.gameObject.GetComponent<StackableSurface>() == null)
+		if (gameObject.GetComponent<ContainerSurface>() == null && gameObject.GetComponent<StackableSurface>() == null)
 		{
 			return shouldSink;
 		}
@@ -2506,7 +2497,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 		
 		bool containsOverflowItems = false;
 		
-		foreach (GeneralItem item in base.gameObject.GetComponent<Surface>().ItemsOnSurface)
+		foreach (GeneralItem item in gameObject.GetComponent<Surface>().ItemsOnSurface)
 		{
 			if (item.gameObject.GetComponent<StackableSurface>() != null || item.gameObject.GetComponent<ContainerSurface>() != null || item.gameObject.GetComponent<DraggableAnimal>() != null)
 			{
@@ -2529,7 +2520,7 @@ public class DraggableItem : TappableItem, IInputReceiver
 	
 	public void UpdateYPositionForSortingInLake()
 	{
-		yPositionForSortingInLake = base.transform.position.y;
+		yPositionForSortingInLake = transform.position.y;
 	}
 	
 	/// <param name="itemPosition">
@@ -2539,15 +2530,15 @@ public class DraggableItem : TappableItem, IInputReceiver
 	/// </summary>
 	public override void UpdateSortingLayer(float itemPosition)
 	{
-		UnityEngine.Bounds itemBoundsOnShelf = this.BoundsForRotation(base.transform.eulerAngles.z);
+		Bounds itemBoundsOnShelf = this.BoundsForRotation(transform.eulerAngles.z);
 		float itemBottomY = itemPosition - itemBoundsOnShelf.extents.y + this.Center().y;
 		
-		if (this.isInTheWater && !this.ItemShouldSink() && this.GetWaterLine() != null && this.GetWaterLine().GetComponent<UnityEngine.SpriteRenderer>() != null)
+		if (this.isInTheWater && !this.ItemShouldSink() && this.GetWaterLine() != null && this.GetWaterLine().GetComponent<SpriteRenderer>() != null)
 		{
 			itemBottomY = this.currentWaterLevel;
 		}
 		
-		UnityEngine.Vector3 spritePos = new UnityEngine.Vector3(base.transform.position.x, itemBottomY, base.transform.position.z);
+		Vector3 spritePos = new Vector3(transform.position.x, itemBottomY, transform.position.z);
 			
 		int sortingOrder = Utilities.Instance.LayerOrderForPosition(spritePos);
 		SetOrderInLayer(sortingOrder);
