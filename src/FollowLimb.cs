@@ -68,8 +68,8 @@ public class FollowLimb : MonoBehaviour {
 		
 		if(targetItem != null) {
 			// look at that item
-			Vector3 itemPosition = PivotTransform.position;
-			Vector3 itemOffset = itemPosition - targetItem.transform.position; 
+			Vector3 pivotPosition = PivotTransform.position;
+			Vector3 itemOffset = pivotPosition - targetItem.transform.position; 
 			targetAngle = Vector3.Angle(Vector3.up, itemOffset);
 			if(itemOffset.x > 0) {
 				targetAngle = -targetAngle;

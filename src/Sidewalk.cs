@@ -53,17 +53,17 @@ public class Sidewalk : MonoBehaviour {
 		Events.Instance.AddListener<LightingEvent>(OnLightingChanged);
 		LoadSprites();
 		spriteWidth = sprites[0].bounds.size.x;
-		int num = Mathf.CeilToInt(RoomDimensions.Instance.CameraWidth/spriteWidth)+1;
-		totalSpritesWidth = sprites[0].bounds.size.x*num;
+		int tileCount = Mathf.CeilToInt(RoomDimensions.Instance.CameraWidth/spriteWidth)+1;
+		totalSpritesWidth = sprites[0].bounds.size.x*tileCount;
 		
-		float nextXPos = base.transform.position.x - (totalSpritesWidth*0.5f)+spriteWidth;
+		float nextXPos = transform.position.x - (totalSpritesWidth*0.5f)+spriteWidth;
 		
-		int jndex = 0;
-		for(int index = 0; index < num; index++) {
+		int spriteIndex = 0;
+		for(int index = 0; index < tileCount; index++) {
 			SpriteRenderer newSpriteRenderer = this.AddChild<SpriteRenderer>();
-			newSpriteRenderer.sprite = sprites[jndex];
+			newSpriteRenderer.sprite = sprites[spriteIndex];
 			
-			Vector3 newPosition = base.transform.position;
+			Vector3 newPosition = transform.position;
 			newPosition.x = nextXPos;
 			newSpriteRenderer.transform.position = newPosition;
 			newSpriteRenderer.name = "SpriteRenderer"+index;
@@ -73,9 +73,9 @@ public class Sidewalk : MonoBehaviour {
 				
 			// increase the x pos by the just placed sprite's width
 			nextXPos += spriteWidth;
-			jndex++;
+			spriteIndex++;
 			
-			if(jndex >= sprites.Count) {jndex = 0;}
+			if(spriteIndex >= sprites.Count) {spriteIndex = 0;}
 		}
 		
 	}

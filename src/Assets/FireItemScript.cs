@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class Wall : MonoBehaviour 
 {
-		private Sprite Sprite;
+		private Sprite wallSprite;
 		private List<SpriteRenderer> spriteRenderers = new List<SpriteRenderer>();
 
 		public float Height
@@ -51,7 +51,7 @@ public class Wall : MonoBehaviour
 			{
 				sprite = Resources.Load<Sprite>(path + "Wall");
 			}
-			Sprite = sprite;
+			wallSprite = sprite;
 		}
 		
 		public virtual void OnLightingChanged(LightingEvent e)
@@ -70,13 +70,13 @@ public class Wall : MonoBehaviour
 		{
 			Events.Instance.AddListener<LightingEvent>(OnLightingChanged);
 			LoadSprite();
-			int wallsNeeded = Mathf.CeilToInt(RoomDimensions.Instance.CameraWidth / Sprite.bounds.size.x);
-			float x = -Sprite.bounds.extents.x * (wallsNeeded - 1);
+			int wallsNeeded = Mathf.CeilToInt(RoomDimensions.Instance.CameraWidth / wallSprite.bounds.size.x);
+			float x = -wallSprite.bounds.extents.x * (wallsNeeded - 1);
 
 			for (var i = 0; i < wallsNeeded; i++)
 			{
 				SpriteRenderer spriteRenderer = this.AddChild<SpriteRenderer>();
-				spriteRenderer.sprite = Sprite;
+				spriteRenderer.sprite = wallSprite;
 				Vector3 localPosition = spriteRenderer.transform.localPosition;
 				localPosition.x = x;
 				spriteRenderer.transform.localPosition = localPosition;
@@ -86,7 +86,7 @@ public class Wall : MonoBehaviour
 				spriteRenderer.sortingOrder = 0;
 				spriteRenderers.Add(spriteRenderer);
 
-				x += Sprite.bounds.size.x;
+				x += wallSprite.bounds.size.x;
 			}
 		}
 
@@ -95,9 +95,9 @@ public class Wall : MonoBehaviour
 			GameObject wrapper = new GameObject();
 			wrapper.transform.parent = transform;
 			
-			SidewalkButton boom = this.AddChild<SidewalkButton>();
+			SidewalkButton button = this.AddChild<SidewalkButton>();
 			wrapper.transform.localPosition = new Vector3(RoomDimensions.Instance.CameraWidth * 0.5f - 1.3f, 0, 0);
-			boom.transform.parent = wrapper.transform;
-			boom.transform.localPosition = new Vector3(0, 2.45f, 0);
+			button.transform.parent = wrapper.transform;
+			button.transform.localPosition = new Vector3(0, 2.45f, 0);
 		}
 }

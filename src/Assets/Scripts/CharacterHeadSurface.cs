@@ -101,16 +101,16 @@ public class CharacterHeadSurface : Surface
     public void Eat(Color color)
     {
         //create eat particles
-        GameObject prefab = (GameObject)Instantiate(Resources.Load("Prefabs/Effects/EatParticles", typeof(GameObject)));
+        GameObject particlesObject = (GameObject)Instantiate(Resources.Load("Prefabs/Effects/EatParticles", typeof(GameObject)));
 
-        prefab.renderer.sortingLayerName = "Items";
-        prefab.renderer.sortingOrder = character.GetComponent<DraggableItem>().GetSortingOrder() + 1;
+        particlesObject.renderer.sortingLayerName = "Items";
+        particlesObject.renderer.sortingOrder = character.GetComponent<DraggableItem>().GetSortingOrder() + 1;
 
         //make a child of this object
-        prefab.transform.parent = transform;
-        prefab.transform.localPosition = mouthPosition;
+        particlesObject.transform.parent = transform;
+        particlesObject.transform.localPosition = mouthPosition;
 
-        eatParticles = prefab.GetComponent<ParticleSystem>();
+        eatParticles = particlesObject.GetComponent<ParticleSystem>();
 
         //do some light manager tint
         Color adjustedColor = color;
@@ -125,10 +125,10 @@ public class CharacterHeadSurface : Surface
         eatParticles.Play();
 
         //crumbs
-        GameObject crumbsPrefab = prefab.transform.FindChild("EatParticles_Crumbs").gameObject;
-        crumbsPrefab.renderer.sortingLayerName = "Items";
-        crumbsPrefab.renderer.sortingOrder = character.GetComponent<DraggableItem>().GetSortingOrder() + 1;
-        eatParticles2 = crumbsPrefab.GetComponent<ParticleSystem>();
+        GameObject crumbsObject = particlesObject.transform.FindChild("EatParticles_Crumbs").gameObject;
+        crumbsObject.renderer.sortingLayerName = "Items";
+        crumbsObject.renderer.sortingOrder = character.GetComponent<DraggableItem>().GetSortingOrder() + 1;
+        eatParticles2 = crumbsObject.GetComponent<ParticleSystem>();
 
         eatParticles2.startColor = adjustedColor;
         eatParticles2.Play();
@@ -137,7 +137,7 @@ public class CharacterHeadSurface : Surface
 		float destroyTime = 2.5f;
         Destroy(eatParticles2, destroyTime);
         Destroy(eatParticles, destroyTime);
-        Destroy(prefab, destroyTime);
+        Destroy(particlesObject, destroyTime);
     }
 
     void OnValidate ()

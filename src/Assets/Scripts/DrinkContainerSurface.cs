@@ -124,23 +124,23 @@ public class DrinkContainerSurface : Surface
 			string name = gameObject.name.Split(new char[]{'_'})[0];
 			
 			// Set up gameobject
-			GameObject newWaffle = new GameObject();
-			newWaffle.name = name + "_Liquid";
-			SpriteRenderer spriteRenderer = newWaffle.AddComponent<SpriteRenderer>();
+			GameObject newLiquid = new GameObject();
+			newLiquid.name = name + "_Liquid";
+			SpriteRenderer spriteRenderer = newLiquid.AddComponent<SpriteRenderer>();
 			spriteRenderer.sortingLayerName = "Items";
 			spriteRenderer.sortingOrder = gameObject.GetComponent<SpriteRenderer>().sortingOrder;
 			///////////////////
 			
-			newWaffle.transform.parent = gameObject.transform;
-			newWaffle.transform.localPosition = new Vector3(0,0,-0.000001f);
-			newWaffle.transform.localScale = Vector3.one;
+			newLiquid.transform.parent = gameObject.transform;
+			newLiquid.transform.localPosition = new Vector3(0,0,-0.000001f);
+			newLiquid.transform.localScale = Vector3.one;
 			
 			
-			SpriteTextureLoader spriteLoader = newWaffle.AddComponent<SpriteTextureLoader>();
+			SpriteTextureLoader spriteLoader = newLiquid.AddComponent<SpriteTextureLoader>();
 			spriteLoader.spriteName = name + "_Liquid";
 			spriteLoader.spritePath = gameObject.GetComponent<SpriteTextureLoader>().spritePath;
 			spriteLoader.isMultiSprite = true;
-			spriteLoader.spriteRenderer = newWaffle.GetComponent<SpriteRenderer>();
+			spriteLoader.spriteRenderer = newLiquid.GetComponent<SpriteRenderer>();
 			
 			spriteLoader.suffix = gameObject.GetComponent<SpriteTextureLoader>().suffix;
 			
@@ -149,7 +149,7 @@ public class DrinkContainerSurface : Surface
 			
 			spriteRenderer.color = lightColor * liquidColor;
 			
-			liquid = newWaffle;
+			liquid = newLiquid;
 			
 				
 		}

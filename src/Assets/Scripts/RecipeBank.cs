@@ -99,13 +99,13 @@ public class RecipeBank : MonoBehaviour
 			return null;
 		}
 
-		string dragObject = dragObj.GetComponent<GeneralItem>().sprite.name;
-		string restObject = restObj.GetComponent<GeneralItem>().sprite.name;
+		string dragSpriteName = dragObj.GetComponent<GeneralItem>().sprite.name;
+		string restSpriteName = restObj.GetComponent<GeneralItem>().sprite.name;
 
-		if(dragObject == restObject) {
+		if(dragSpriteName == restSpriteName) {
 			return null;
 		}
-		Recipe recipe = getRecipeContaining(dragObject, restObject);
+		Recipe recipe = getRecipeContaining(dragSpriteName, restSpriteName);
 		if( recipe.result != null ) {
 			string[] pathAndFileName = recipe.result.Split('/');
 			
@@ -168,11 +168,11 @@ public class RecipeBank : MonoBehaviour
 		{
 			GeneralItem[] items = {item1, item2};
 			
-			foreach(GeneralItem I in items) 
+			foreach(GeneralItem item in items) 
 			{
-				if(I.transform.parent && I.transform.parent.GetComponent<FryingContainerSurface>()) 
+				if(item.transform.parent && item.transform.parent.GetComponent<FryingContainerSurface>()) 
 				{
-					foreach(GeneralItem radio in I.transform.parent.GetComponentsInChildren<GeneralItem>()) 
+					foreach(GeneralItem radio in item.transform.parent.GetComponentsInChildren<GeneralItem>()) 
 					{
 						if(radio.name.Contains("Radio")) 
 						{
@@ -255,9 +255,9 @@ public class RecipeBank : MonoBehaviour
 	/// <param name="ingredient">Ingredient.</param>
 	public static List<Recipe> getAllRecipesContaintingIngretient(string ingredient) {
 		List<Recipe> recList = new List<Recipe>();
-		foreach(Recipe I in recipes) {
-			if(I.ingredientX == ingredient || I.ingredientY == ingredient) {
-				recList.Add(I);
+		foreach(Recipe recipe in recipes) {
+			if(recipe.ingredientX == ingredient || recipe.ingredientY == ingredient) {
+				recList.Add(recipe);
 			}
 		}
 		return recList;
@@ -270,9 +270,9 @@ public class RecipeBank : MonoBehaviour
 	/// <param name="ingredient">Ingredient.</param>
 	/// <param name="recList">Rec list.</param>
 	public static Recipe getRecipeContainingIngredient(string ingredient, List<Recipe> recList) {
-		foreach(Recipe I in recList) {
-			if(I.ingredientX == ingredient || I.ingredientY == ingredient) {
-				return I;
+		foreach(Recipe recipe in recList) {
+			if(recipe.ingredientX == ingredient || recipe.ingredientY == ingredient) {
+				return recipe;
 			}
 		}	
 		return new Recipe();

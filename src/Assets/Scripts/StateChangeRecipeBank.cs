@@ -55,18 +55,18 @@ public class StateChangeRecipeBank : MonoBehaviour
 			initRecipes();
 		}
 
-		string dragObject = dragObj.GetComponent<GeneralItem>().sprite.name;
-		string restObject = restObj.GetComponent<GeneralItem>().sprite.name;
+		string dragSpriteName = dragObj.GetComponent<GeneralItem>().sprite.name;
+		string restSpriteName = restObj.GetComponent<GeneralItem>().sprite.name;
 
 		if(alreadyCooked) {
 			return false;
 		}
 
-		if(dragObject == restObject && !alreadyCooked) {
+		if(dragSpriteName == restSpriteName && !alreadyCooked) {
 			return false;
 		}
 
-		StateChangeRecipe recipe = getRecipeContainingIngredient (dragObject);
+		StateChangeRecipe recipe = getRecipeContainingIngredient (dragSpriteName);
 		if(recipe.changedItem != null) {
 
 			string path = Utilities.Instance.SetDefaultSuffixInPath(recipe.path);
@@ -76,9 +76,9 @@ public class StateChangeRecipeBank : MonoBehaviour
 			
 			if(recipe.changedItem == "EggFried") {
 				//change bounds
-				BoxCollider2D bounds = dragObj.GetComponent<BoxCollider2D>();
-				bounds.size = new Vector2(0.79f, 0.15f);
-				bounds.center = new Vector2(0f, 0.03f);
+				BoxCollider2D boxCollider = dragObj.GetComponent<BoxCollider2D>();
+				boxCollider.size = new Vector2(0.79f, 0.15f);
+				boxCollider.center = new Vector2(0f, 0.03f);
 				if(dragObj.GetComponent<GeneralItem>() != null) {
 					dragObj.GetComponent<GeneralItem>().InvalidateBounds();
 				}
@@ -95,9 +95,9 @@ public class StateChangeRecipeBank : MonoBehaviour
 	}
 
 	public static StateChangeRecipe getRecipeContainingIngredient(string ingredient) {
-		foreach(StateChangeRecipe I in recipes) {
-			if(I.itemToChange == ingredient) {
-				return I;
+		foreach(StateChangeRecipe recipe in recipes) {
+			if(recipe.itemToChange == ingredient) {
+				return recipe;
 			}
 		}	
 		return new StateChangeRecipe();

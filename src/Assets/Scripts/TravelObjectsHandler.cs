@@ -587,7 +587,7 @@ public class TravelObjectsHandler : MonoBehaviour
             return (DraggableItemData)AllObjectsInScene[travelObjectData.UniqueID].itemData;
         }
 
-        UnityEngine.Object prefab = Resources.Load<UnityEngine.GameObject>(travelObjectData.PrefabPath.Replace("Assets/Resources/", string.Empty).Replace(".prefab", string.Empty));
+        UnityEngine.Object prefab = Resources.Load<GameObject>(travelObjectData.PrefabPath.Replace("Assets/Resources/", string.Empty).Replace(".prefab", string.Empty));
         
         if (!prefab) 
         {
@@ -657,25 +657,25 @@ public class TravelObjectsHandler : MonoBehaviour
                 continue;
             }
 
-            ItemData id = child.gameObject.AddComponent<ItemData>();
-            string str = child.gameObject.name + "_" + child.transform.position.x + "_" + 
+            ItemData childData = child.gameObject.AddComponent<ItemData>();
+            string childId = child.gameObject.name + "_" + child.transform.position.x + "_" + 
                 child.transform.position.y + "_" + child.transform.position.z;
             if (newItem.GetComponent<DraggableCharacter>() != null) 
             {
-                str = child.gameObject.name;
+                childId = child.gameObject.name;
             }
-            id.uniqueID = str;
-            id.texturePath = travelObjectData.TexturePath;
+            childData.uniqueID = childId;
+            childData.texturePath = travelObjectData.TexturePath;
 
             ItemInScene si = new ItemInScene();
-            si.itemData = id;
-            if (AllObjectsInScene.ContainsKey(id.uniqueID) == false)
+            si.itemData = childData;
+            if (AllObjectsInScene.ContainsKey(childData.uniqueID) == false)
             {
-                AllObjectsInScene.Add(id.uniqueID, si);
+                AllObjectsInScene.Add(childData.uniqueID, si);
             }
             else 
             {
-                AllObjectsInScene[id.uniqueID] = si;
+                AllObjectsInScene[childData.uniqueID] = si;
             }
         }
 
@@ -817,8 +817,7 @@ public class TravelObjectsHandler : MonoBehaviour
 
         if (itemInScene.tod == null)
         {
-            TravelObjectData tod = CreateTravelObjectDataForItemData(itemData);
-            itemInScene.tod = tod;
+            itemInScene.tod = CreateTravelObjectDataForItemData(itemData);
         }
 
         // Set parent
@@ -1148,8 +1147,7 @@ public class TravelObjectsHandler : MonoBehaviour
 		currentSceneData.CharactersWithItemsInScene.Clear();
 		foreach (DraggableItemData itemData in AllDraggableObjectsInScene)
 		{
-			TravelObjectData child = CreateTravelObjectDataForItemData(itemData);
-			currentSceneData.DraggableObjectsInScene.Add(child);
+			currentSceneData.DraggableObjectsInScene.Add(CreateTravelObjectDataForItemData(itemData));
 
 			// If this object is a character, save any draggable item components in the same scene, because they are handled differently than OnAddedToSidewalk
 			// OnAddedToSideWalk is only handled on the root object, in this case we have to handle them.
@@ -1184,18 +1182,17 @@ public class TravelObjectsHandler : MonoBehaviour
                         continue;
                     }
 
-					TravelObjectData grandchild = CreateTravelObjectDataForItemData(childItemData);
-                    grandchild.OriginalScene = currentSceneData.SceneName;
+					TravelObjectData childTod = CreateTravelObjectDataForItemData(childItemData);
+                    childTod.OriginalScene = currentSceneData.SceneName;
                     childItemData.originalScene = currentSceneData.SceneName;
-					currentSceneData.CharactersWithItemsInScene.Add(grandchild);
+					currentSceneData.CharactersWithItemsInScene.Add(childTod);
 				}
 			}
 		}
 
         foreach (ItemData itemData in StaticObjectsInScene)
         {
-            TravelObjectData child = CreateTravelObjectDataForItemData(itemData);
-            currentSceneData.StaticObjectsInScene.Add(child);
+            currentSceneData.StaticObjectsInScene.Add(CreateTravelObjectDataForItemData(itemData));
         }
 	}
 

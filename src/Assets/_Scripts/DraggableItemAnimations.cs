@@ -10,8 +10,8 @@ public class DraggableItemAnimations : MonoBehaviour
 	private Sequence generalMoveSequence;
 	private Sequence eatAnim;
 	private Sequence floatSequence;
-	private Sequence floatSequence2;
-	private Sequence floatSequence3;
+	private Sequence waterLineFloatSequence;
+	private Sequence rotationFloatSequence;
 	private Tweener restoreScaleAction;
 	private Vector3 animateTo;
 	private Tweener animationToPoint;
@@ -120,18 +120,18 @@ public class DraggableItemAnimations : MonoBehaviour
 		{
 			floatSequence.Kill ();
 		}
-		if (floatSequence2 != null)
+		if (waterLineFloatSequence != null)
 		{
-			floatSequence2.Kill ();
+			waterLineFloatSequence.Kill ();
 		}
-		if (floatSequence3 != null)
+		if (rotationFloatSequence != null)
 		{
-			floatSequence3.Kill ();
+			rotationFloatSequence.Kill ();
 		}
 
 		floatSequence=null;
-		floatSequence2=null;
-		floatSequence3=null;
+		waterLineFloatSequence=null;
+		rotationFloatSequence=null;
 
 		positionBeforeFloating=Vector3.zero;
 	}
@@ -212,24 +212,24 @@ public class DraggableItemAnimations : MonoBehaviour
 			new SequenceParms().OnComplete(FinishedFallDownAnimation, item, targetSurface));
 
 		float dt = 0.2f;
-		float ot1 = 0.1f;
-		float ot2 = 0.1f;
-		float dx = Mathf.Clamp((targetPosY - item.transform.position.y) * -0.1f, 0.1f, 0.3f);
+		float bounceTime = 0.1f;
+		float settleTime = 0.1f;
+		float dy = Mathf.Clamp((targetPosY - item.transform.position.y) * -0.1f, 0.1f, 0.3f);
 
 		if(targetSurface is LakeSurface)
 		{
-			dx = Mathf.Clamp((targetPosY - item.transform.position.y) * -0.3f, 0.2f, 2.8f);
-			dx *= -1;
+			dy = Mathf.Clamp((targetPosY - item.transform.position.y) * -0.3f, 0.2f, 2.8f);
+			dy *= -1;
 
 			// SHRINK BIG STUFF
-			float REFperimeter = 4.7f;
-			float perimeter = item.ItemSize().y / REFperimeter;
+			float referenceHeight = 4.7f;
+			float sizeFactor = item.ItemSize().y / referenceHeight;
 
-			perimeter = Mathf.Clamp(perimeter, 0.3f, 1.2f);
+			sizeFactor = Mathf.Clamp(sizeFactor, 0.3f, 1.2f);
 
-			dx *= perimeter;
+			dy *= sizeFactor;
 
-			float targetFallY = targetPosY + dx;
+			float targetFallY = targetPosY + dy;
 			float closestY = ((LakeSurface)targetSurface).
 					ClosestYPositionWithinSurface(targetPosX,
 					targetFallY + item.Center().y,
@@ -237,14 +237,14 @@ public class DraggableItemAnimations : MonoBehaviour
 					item.ItemSize().x);
 			closestY -= item.Center().y;
 
-			if(targetPosY + dx < closestY)
+			if(targetPosY + dy < closestY)
 			{
-				dx = -0.1f;
+				dy = -0.1f;
 			}
 
 			// set how long the item will be inside of the water (target pos y should be the change)
-			ot1 = Mathf.Clamp (dx * -1 * 0.3f, 0.1f, 0.5f);
-			ot2 = ot1 * 0.8f;
+			bounceTime = Mathf.Clamp (dy * -1 * 0.3f, 0.1f, 0.5f);
+			settleTime = bounceTime * 0.8f;
 			
 			//check if the item hits the bottom.
 			if (item.ItemShouldSink()) 
@@ -254,11 +254,11 @@ public class DraggableItemAnimations : MonoBehaviour
 				bottomPosY += item.ItemSize ().y * 0.5f;
 
 				sinkPosY = bottomPosY;
-				dx = sinkPosY - targetPosY;
+				dy = sinkPosY - targetPosY;
 					
-				ot1 = 0.5f;
-				ot2 = 0.1f;
-				newPosition = targetSurface.transform.InverseTransformPoint (new Vector3 (targetPosX, targetPosY + dx, 0));
+				bounceTime = 0.5f;
+				settleTime = 0.1f;
+				newPosition = targetSurface.transform.InverseTransformPoint (new Vector3 (targetPosX, targetPosY + dy, 0));
 
 				float itemSize = item.ItemSize().y;
 				float tempItemSize = itemSize;
@@ -278,7 +278,7 @@ public class DraggableItemAnimations : MonoBehaviour
 				}
 
 
-				float currentWaterLevel = targetPosY - itemSize * 0.5f + dx + tempItemSize + 0.1f;
+				float currentWaterLevel = targetPosY - itemSize * 0.5f + dy + tempItemSize + 0.1f;
 				item.ForceCurrentWaterLevel(currentWaterLevel);
 			}
 			else
@@ -302,16 +302,16 @@ public class DraggableItemAnimations : MonoBehaviour
 			fallDownSequence.Append (
 				HOTween.To (
 					item.transform,
-					ot1,
+					bounceTime,
 					new TweenParms ()
-					.Prop ("localPosition", new Vector3 (localAnimationTargetPosition.x, localAnimationTargetPosition.y + dx, localAnimationTargetPosition.z))
+					.Prop ("localPosition", new Vector3 (localAnimationTargetPosition.x, localAnimationTargetPosition.y + dy, localAnimationTargetPosition.z))
 					.Ease (EaseType.EaseOutSine)
 					.OnComplete (AfterBounce1, item, targetSurface, targetPosY)));
 
 			fallDownSequence.Append (
 				HOTween.To (
 					item.transform,
-					ot2,
+					settleTime,
 					new TweenParms ()
 					.Prop ("localPosition", newPosition)
 					.Ease (EaseType.EaseInSine)));
@@ -340,8 +340,8 @@ public class DraggableItemAnimations : MonoBehaviour
 	{
 		if (item is DraggableIceBall) 
 		{
-			ParticleSystem psRoar = ParticleManager.addEffect (item.gameObject, "LakeSplashParticles", new Vector2 (0, 0), item.eatParticlesColor, -1);
-			StartCoroutine (CleanupParticlesAfterDelay (psRoar, 2.0f));
+			ParticleSystem splashParticles = ParticleManager.addEffect (item.gameObject, "LakeSplashParticles", new Vector2 (0, 0), item.eatParticlesColor, -1);
+			StartCoroutine (CleanupParticlesAfterDelay (splashParticles, 2.0f));
 		}
 	}
 
@@ -1029,8 +1029,8 @@ public class DraggableItemAnimations : MonoBehaviour
 		//up pos down   scale amount and rotation 
 		float dt=1f;
 		floatSequence=new Sequence();
-		floatSequence2=new Sequence();
-		floatSequence3=new Sequence();
+		waterLineFloatSequence=new Sequence();
+		rotationFloatSequence=new Sequence();
 
 
 		//get the local pos
@@ -1071,7 +1071,7 @@ public class DraggableItemAnimations : MonoBehaviour
 		pos=item.GetWaterLine ().transform.localPosition;
 		targetPos=new Vector3(pos.x,pos.y+scaleDownForce,pos.z); 
 
-		floatSequence2.Append (
+		waterLineFloatSequence.Append (
 			HOTween.To (
 				item.GetWaterLine ().transform,
 				dt,
@@ -1080,7 +1080,7 @@ public class DraggableItemAnimations : MonoBehaviour
 				.Ease (EaseType.EaseInOutSine)));
 
 
-		floatSequence2.Append (
+		waterLineFloatSequence.Append (
 			HOTween.To (
 				item.GetWaterLine ().transform,
 				dt,
@@ -1088,22 +1088,22 @@ public class DraggableItemAnimations : MonoBehaviour
 				.Prop ("localPosition", pos)		
 				.Ease (EaseType.EaseInOutSine)));
 		//loop
-		floatSequence2.loops = -1;
-		floatSequence2.Play ();
+		waterLineFloatSequence.loops = -1;
+		waterLineFloatSequence.Play ();
 
 
 		//rotation
 		item.transform.localEulerAngles = Vector3.zero;
  
 
-		floatSequence3.Append (
+		rotationFloatSequence.Append (
 			HOTween.To (
 				item.transform,
 				dt,
 				new TweenParms ()
 				.Prop ("localEulerAngles", new Vector3(0,0,2),true)		
 				.Ease (EaseType.EaseOutSine)));
-		floatSequence3.Append (
+		rotationFloatSequence.Append (
 			HOTween.To (
 				item.transform,
 				2*dt,
@@ -1111,7 +1111,7 @@ public class DraggableItemAnimations : MonoBehaviour
 				.Prop ("localEulerAngles", new Vector3(0,0,-4),true)		
 				.Ease (EaseType.EaseInOutSine)));
 
-		floatSequence3.Append (
+		rotationFloatSequence.Append (
 			HOTween.To (
 				item.transform,
 				dt,
@@ -1119,8 +1119,8 @@ public class DraggableItemAnimations : MonoBehaviour
 				.Prop ("localEulerAngles", new Vector3(0,0,2),true)		
 				.Ease (EaseType.EaseInSine)));
 
-		floatSequence3.loops = -1;
-		floatSequence3.Play ();
+		rotationFloatSequence.loops = -1;
+		rotationFloatSequence.Play ();
 	}
 
 	public bool IsRunningFloatAnim()

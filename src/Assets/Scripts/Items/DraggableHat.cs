@@ -10,7 +10,7 @@ public class DraggableHat : DraggableItem {
     public void Start() {
         base.Start();
         if (specificOffsetFromCharacter.Count != characters.Count) {
-            Debug.Log("ERROR! Offsets for "+base.name+" are not specified correctly");
+            Debug.Log("ERROR! Offsets for "+name+" are not specified correctly");
         } else {
             int i = 0;
             foreach (string character in characters) {
@@ -29,9 +29,9 @@ public class DraggableHat : DraggableItem {
         if (CharacterOffsets.ContainsKey(targetSurface.character.name)) {
             currectOffset = CharacterOffsets[targetSurface.character.name];
         }
-        Vector3 hatPositionGlobal = targetSurface.hatPositionBottomEdge;
-        hatPositionGlobal = new Vector3(hatPositionGlobal.x, hatPositionGlobal.y + ItemSize().y * 0.5f, 0);
-        hatPositionGlobal = new Vector3(hatPositionGlobal.x + currectOffset.x, hatPositionGlobal.y + currectOffset.y, -0.02f);
-        return hatPositionGlobal;
+        Vector3 hatPosition = targetSurface.hatPositionBottomEdge;
+        hatPosition = new Vector3(hatPosition.x, hatPosition.y + ItemSize().y * 0.5f, 0);
+        hatPosition = new Vector3(hatPosition.x + currectOffset.x, hatPosition.y + currectOffset.y, -0.02f);
+        return hatPosition;
     }
 }
