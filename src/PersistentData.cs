@@ -207,7 +207,7 @@ public class PersistentData {
     {
         var serializer = new XmlSerializer(typeof(PersistentData));
 
-        using (var stream = new System.IO.StringReader(xml))
+        using (var stream = new StringReader(xml))
         using (var reader = new XmlTextReader(stream))
         {
             reader.XmlResolver = null;

@@ -110,15 +110,15 @@ namespace UnityEngine {
 				hits.Add(hit);
 			}
 			// Stable: equal distances keep the colliders' order.
-			RaycastHit2D[] sorted = hits.ToArray();
-			int[] order = new int[sorted.Length];
+			RaycastHit2D[] found = hits.ToArray();
+			int[] order = new int[found.Length];
 			for (int i = 0; i < order.Length; i++) order[i] = i;
 			Array.Sort(order, (a, b) => {
-				int d = sorted[a].m_Distance.CompareTo(sorted[b].m_Distance);
+				int d = found[a].m_Distance.CompareTo(found[b].m_Distance);
 				return d != 0 ? d : a.CompareTo(b);
 			});
-			RaycastHit2D[] result = new RaycastHit2D[sorted.Length];
-			for (int i = 0; i < order.Length; i++) result[i] = sorted[order[i]];
+			RaycastHit2D[] result = new RaycastHit2D[found.Length];
+			for (int i = 0; i < order.Length; i++) result[i] = found[order[i]];
 			return result;
 		}
 	}
@@ -139,8 +139,8 @@ namespace UnityEngine {
 
 		private static float DistanceToSegment(Vector2 p, Vector2 a, Vector2 b) {
 			Vector2 ab = b - a;
-			float len = ab.sqrMagnitude;
-			float t = len > 0f ? Mathf.Clamp01(Vector2.Dot(p - a, ab) / len) : 0f;
+			float sqrLength = ab.sqrMagnitude;
+			float t = sqrLength > 0f ? Mathf.Clamp01(Vector2.Dot(p - a, ab) / sqrLength) : 0f;
 			return (a + ab * t - p).magnitude;
 		}
 

@@ -53,8 +53,7 @@ namespace UnityEngine {
 
 		public string text {
 			get {
-				byte[] data = bytes;
-				string s = Encoding.UTF8.GetString(data);
+				string s = Encoding.UTF8.GetString(bytes);
 				return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
 			}
 		}

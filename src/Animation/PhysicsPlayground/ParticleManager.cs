@@ -19,8 +19,7 @@ public class ParticleManager : MonoBehaviour
     }
 	
 	public static void addTransformEffect(GameObject go, string particleName, Vector2 offset, int sortOrder = 0) {
-		Vector2 originalOffset = offset;
-		ParticleSystem particlesystem = addEffect(go, particleName, originalOffset, sortOrder);
+		ParticleSystem particlesystem = addEffect(go, particleName, offset, sortOrder);
 		float removalTime = 2.5f;
 		Destroy(particlesystem.gameObject, removalTime);
 	}
@@ -58,9 +57,7 @@ public class ParticleManager : MonoBehaviour
 			system.Play (true);
 		}
 		
-		ParticleSystem returnSystem = particlesGo.GetComponent<ParticleSystem>();
-		
-		return returnSystem;
+		return particlesGo.GetComponent<ParticleSystem>();
 	}
 
     /// <summary>

@@ -38,8 +38,7 @@ public class ConveyoringSurface : ShelfSurface
 		foreach( GeneralItem item in itemsOnSurface ){
 			
 			Bounds itemBounds = item.renderer.bounds;
-			Vector3 size2 = itemBounds.size; 
-			float theItemsHalfWidth = size2.x * 0.5f; 
+			float theItemsHalfWidth = itemBounds.size.x * 0.5f; 
 			
 			float targetX = conveyorEnd + theItemsHalfWidth; 
 			

@@ -18,8 +18,7 @@ public class GiftWrap : MonoBehaviour {
 		if(types == null){
 			initData();
 		}
-		string wrapping = types[Random.Range(0, types.Count)];
-		return wrapping;
+		return types[Random.Range(0, types.Count)];
 	}
 	
 }

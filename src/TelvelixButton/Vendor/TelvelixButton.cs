@@ -27,12 +27,12 @@ public class TelvelixButton : MonoBehaviour {
         if (xhdpi != null && DisplayMetricsUtil.GetResolutionType() == DisplayMetricsUtil.ResolutionType.xhdpi)
         {
             this.buttonTexture = xhdpi;
-            this.resolutionScale = (float) ((Texture) xhdpi).width / (float) ((Texture) mdpi).width;
+            this.resolutionScale = (float) xhdpi.width / (float) mdpi.width;
         }
         else if (hdpi != null && DisplayMetricsUtil.GetResolutionType() >= DisplayMetricsUtil.ResolutionType.hdpi)
         {
             this.buttonTexture = hdpi;
-            this.resolutionScale = (float) ((Texture) hdpi).width / (float) ((Texture) mdpi).width;
+            this.resolutionScale = (float) hdpi.width / (float) mdpi.width;
         }
         else
         {
@@ -42,7 +42,7 @@ public class TelvelixButton : MonoBehaviour {
 
         if (touchTargetSize.magnitude == 0)
         {
-            touchTargetSize = new Vector2(((Texture) buttonTexture).width, ((Texture) buttonTexture).height);
+            touchTargetSize = new Vector2(buttonTexture.width, buttonTexture.height);
         }
     }
     
@@ -135,7 +135,7 @@ public class TelvelixButton : MonoBehaviour {
     }
 
     Rect DrawRect() {
-        Vector2 buttonSize = new Vector2(((Texture) buttonTexture).width * buttonScale, ((Texture) buttonTexture).height * buttonScale);
+        Vector2 buttonSize = new Vector2(buttonTexture.width * buttonScale, buttonTexture.height * buttonScale);
         return new Rect((normalizedAnchor.x * Screen.width) - buttonSize.x * 0.5f + inset.x * resolutionScale, (normalizedAnchor.y * Screen.height) - buttonSize.y * 0.5f + inset.y * resolutionScale, buttonSize.x, buttonSize.y);
     }
 

@@ -255,8 +255,7 @@ public class DraggableCharacter : DraggableItem {
             return GetComponent<BoxCollider2D>().size;
         }
 
-        Vector2 bodySize = new Vector2(body.sprite.bounds.size.x, GetComponent<BoxCollider2D>().size.y);
-        return bodySize;
+        return new Vector2(body.sprite.bounds.size.x, GetComponent<BoxCollider2D>().size.y);
     }
 
     public override Vector2 Center() {

@@ -17,7 +17,7 @@ public class DraggableContainer : DraggableItem {
 
 	public override void SetOrderInLayer (int order)
 	{
-        ((Renderer)sprite).sortingOrder = order;
+        sprite.sortingOrder = order;
 
         if(gameObject.GetComponent<ContainerSurface>() != null) {
 

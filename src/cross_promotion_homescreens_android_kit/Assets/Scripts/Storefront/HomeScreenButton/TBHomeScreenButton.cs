@@ -147,14 +147,14 @@ public class TBHomeScreenButton : MonoBehaviour
     
   	string CreateRequestURL()
   	{
-		string platformURLString = UnityEngine.WWW.EscapeURL(SystemInfo.operatingSystem);
-		string screenWidthURLString = UnityEngine.WWW.EscapeURL("" + Screen.width);
-		string screenHeightURLString = UnityEngine.WWW.EscapeURL("" + Screen.height);
-		string screenDPIURLString = UnityEngine.WWW.EscapeURL("" + Screen.dpi);
-		string languageURLString = UnityEngine.WWW.EscapeURL(Application.systemLanguage.ToString());
-		string bundleIdURLString = UnityEngine.WWW.EscapeURL(bundleId);
-        string installedAppsURLString = UnityEngine.WWW.EscapeURL(GetInstalledDraleTraApps());
-        string appStoreURLString = UnityEngine.WWW.EscapeURL(GetAppStore());
+		string platformURLString = WWW.EscapeURL(SystemInfo.operatingSystem);
+		string screenWidthURLString = WWW.EscapeURL("" + Screen.width);
+		string screenHeightURLString = WWW.EscapeURL("" + Screen.height);
+		string screenDPIURLString = WWW.EscapeURL("" + Screen.dpi);
+		string languageURLString = WWW.EscapeURL(Application.systemLanguage.ToString());
+		string bundleIdURLString = WWW.EscapeURL(bundleId);
+        string installedAppsURLString = WWW.EscapeURL(GetInstalledDraleTraApps());
+        string appStoreURLString = WWW.EscapeURL(GetAppStore());
 
 		string requestURL = homeScreenButtonServiceBaseURL + "?bundleId=" + bundleIdURLString + 
 							"&platform=" + platformURLString + 
@@ -272,8 +272,7 @@ public class TBHomeScreenButton : MonoBehaviour
     
     bool ShowButtonSettingIsOn()
     {
-    	bool isEnabled = (PlayerPrefs.GetInt("cross_promotion_enabled", 1) > 0);
-    	return isEnabled;
+    	return PlayerPrefs.GetInt("cross_promotion_enabled", 1) > 0;
     }
     
     bool ButtonLoadingStarted()
