@@ -10,7 +10,7 @@ public class AnimationTests {
 		return Mathf.DeltaAngle(0f, c.transform.localEulerAngles.z);
 	}
 
-	// Job 78: the eyes close for 0.05-0.2 s, every 0.5-5 s.
+	// The eyes close for 0.05-0.2 s, every 0.5-5 s.
 	[Fact]
 	public void EyesBlink() {
 		DraggableCharacter ann = null;
@@ -32,7 +32,7 @@ public class AnimationTests {
 		Assert.All(open.Skip(1), t => Assert.InRange(t, 0.5f, 5.04f));
 	}
 
-	// Job 79: an arm points at an item above its hand, swings round the shoulder as the body moves, and more on the start menu.
+	// An arm points at an item above its hand, swings round the shoulder as the body moves, and more on the start menu.
 	[Fact]
 	public void ArmsSwingWhenTheCharacterMovesAndMoreOnTheStartMenu() {
 		DraggableCharacter ann = null, bob = null;
@@ -68,7 +68,7 @@ public class AnimationTests {
 		Assert.InRange(Angle(bob.transform.Find("ArmRight")), 30f, 110f);
 	}
 
-	// Job 80: shaking makes suds, tinted by the light (half lit here) and drawn above; putting down stops them, gone 3.5 s later.
+	// Shaking makes suds, tinted by the light (half lit here) and drawn above; putting down stops them, gone 3.5 s later.
 	[Fact]
 	public void ShakenSpongeMakesSudsUntilItIsPutDown() {
 		DraggableItem sponge = null;
@@ -94,7 +94,7 @@ public class AnimationTests {
 		Assert.True(suds == null);
 	}
 
-	// Job 80: a transform effect ends after 2.5 s; a ParticleController stops and plays its systems, drawn above the item.
+	// A transform effect ends after 2.5 s; a ParticleController stops and plays its systems, drawn above the item.
 	[Fact]
 	public void TransformEffectsEndAfterTwoAndAHalfSecondsAndControllersToggleSystems() {
 		DraggableItem pan = null;
@@ -122,7 +122,7 @@ public class AnimationTests {
 		Assert.Equal(pan.sprite.sortingOrder + 1, steam.renderer.sortingOrder);
 	}
 
-	// Job 81: a panel turns against its parent, keeping its offset.
+	// A panel turns against its parent, keeping its offset.
 	[Fact]
 	public void PanelTurnsAgainstItsParent() {
 		Scene.Reset();
@@ -137,7 +137,7 @@ public class AnimationTests {
 		Assert.Equal(5f, panel.eulerAngles.z, 3);
 	}
 
-	// Job 82: dragging the room stops where the view, measured by RoomDimensions, reaches the background's edge.
+	// Dragging the room stops where the view, measured by RoomDimensions, reaches the background's edge.
 	[Fact]
 	public void RoomDragStopsWhereTheViewReachesTheBackgroundsEdge() {
 		Scene.Room(null);
@@ -155,7 +155,7 @@ public class AnimationTests {
 		Assert.Equal(new Vector3(-10.24f, -3.84f, 0f), room.Bounds.min);
 	}
 
-	// Job 82: the debug spawner scatters 250 green and 250 yellow apples.
+	// The debug spawner scatters 250 green and 250 yellow apples.
 	[Fact]
 	public void DebugSpawnerScattersTheApples() {
 		Scene.Reset();

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 public class AudioTests {
-	// Job 70: four 2D sources (a fifth sound takes the first), 3D ones parented to the emitter; a missing clip plays nothing.
+	// Four 2D sources (a fifth sound takes the first), 3D ones parented to the emitter; a missing clip plays nothing.
 	[Fact]
 	public void ManagerPlaysOnTheTwoPoolsAndFreesSourcesWhenClipsEnd() {
 		DraggableItem radio = null;
@@ -55,7 +55,7 @@ public class AudioTests {
 		Assert.Contains("urgent", Scene.ClipsOn(radio));
 	}
 
-	// Job 70: a fade reaches its volume over its duration; fading out all clips stops them and frees their sources.
+	// A fade reaches its volume over its duration; fading out all clips stops them and frees their sources.
 	[Fact]
 	public void FadesTakeClipsToAVolumeAndFadeOutStopsThemAll() {
 		DraggableItem radio = null;
@@ -81,7 +81,7 @@ public class AudioTests {
 		Assert.Empty(radio.GetComponentsInChildren<AudioSource>());
 	}
 
-	// Job 71: a tap plays only an item's own tap sound, a drag its own pickup sound or else the generic ones; lifting an instrument stops its tune.
+	// A tap plays only an item's own tap sound, a drag its own pickup sound or else the generic ones; lifting an instrument stops its tune.
 	[Fact]
 	public void TapAndDragPlayTheItemsEventSoundsAndLiftingAnInstrumentStopsItsTune() {
 		DraggableItem pillow = null, duck = null;
@@ -127,7 +127,7 @@ public class AudioTests {
 		Assert.Empty(Scene.ClipsOn(anna));
 	}
 
-	// Job 72: beats 0-5 squash the beat's building, 6 and 7 all, harder; the next loop starts at 0; props sway over two beats.
+	// Beats 0-5 squash the beat's building, 6 and 7 all, harder; the next loop starts at 0; props sway over two beats.
 	[Fact]
 	public void MapBuildingsSquashAndPropsSwayOnTheBeat() {
 		Squash[] buildings = null;
@@ -152,7 +152,7 @@ public class AudioTests {
 		}
 	}
 
-	// Job 72: music after 0.2 s; the play button bounces on beats 2 and 6; the logo sways one way on 0 and 4, back on 2 and 6.
+	// Music after 0.2 s; the play button bounces on beats 2 and 6; the logo sways one way on 0 and 4, back on 2 and 6.
 	[Fact]
 	public void TitlePlayButtonBouncesAndLogoSwaysOnTheBeat() {
 		TitleMusic music = null;
@@ -189,7 +189,7 @@ public class AudioTests {
 		Assert.Equal(plays, title.playGameButton.transform.localScale.x > 1f);
 	}
 
-	// Job 73: fading in and out; the song resumes where it was when the map is entered again; DoReset restarts it.
+	// Fading in and out; the song resumes where it was when the map is entered again; DoReset restarts it.
 	[Fact]
 	public void MapMusicFadesAndResumesWhereItWasWhenTheMapIsEnteredAgain() {
 		Scene.Reset();

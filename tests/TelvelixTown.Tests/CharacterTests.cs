@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The character jobs (gaps.md §5 II) and what hands, heads and seats take.
+// The characters, and what hands, heads and seats take.
 public class CharacterTests {
 	static readonly Vector3 Body = Vector3.up;	// where a finger takes a standing character
 

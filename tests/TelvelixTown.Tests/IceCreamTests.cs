@@ -65,7 +65,7 @@ public class IceCreamTests {
 	[InlineData("IceBall_Vanilla", "ConeHolder", false)]
 	public void EachParlourSurfaceTakesOnlyItsOwnThings(string item, string surface, bool taken) {
 		Parlour();
-		DraggableItem dragged = item == "Chicken" ? chicken : item == "IceCream" ? man : (DraggableItem)vanilla;
+		DraggableItem dragged = item == "Chicken" ? chicken : item == "IceCream" ? man : vanilla;
 		Transform target = GameObject.Find(surface).transform;
 		Scene.Carry(dragged, target.position + new Vector3(0.3f, 0.7f, 0f));
 		Assert.Equal(taken, dragged.transform.parent == target);

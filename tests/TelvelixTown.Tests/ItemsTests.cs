@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The items-on-surfaces jobs, each from the start with a finger through InputManager.
+// Items on surfaces, each from the start with a finger through InputManager.
 public class ItemsTests {
 	static bool On(Component item, Surface surface) {
 		return item.transform.parent == surface.transform && surface.ItemsOnSurface.Contains(item);

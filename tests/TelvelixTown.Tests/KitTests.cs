@@ -5,7 +5,7 @@ using Xunit;
 public class KitTests {
 	const string Prompt = "com.unity3d.player.UnityPlayer.currentActivity.showPrompt";
 
-	// Job 83: Show() loads, places and fades in the button (impression); a click behind the lock asks for the prompt; Hide() fades out.
+	// Show() loads, places and fades in the button (impression); a click behind the lock asks for the prompt; Hide() fades out.
 	[Fact]
 	public void HomeScreenButtonFadesInAndAClickAsksForTheParentalLock() {
 		using (HomeScreenService service = Scene.Service(s => { s.OriginX = 0.8f; s.OriginY = 0.1f; })) {
@@ -40,7 +40,7 @@ public class KitTests {
 		}
 	}
 
-	// Job 83: without the lock a click opens the target in the configured browser; the setting turned off slides it down.
+	// Without the lock a click opens the target in the configured browser; the setting turned off slides it down.
 	[Theory]
 	[InlineData("external")]
 	[InlineData("inApp")]
@@ -67,7 +67,7 @@ public class KitTests {
 		}
 	}
 
-	// Job 83: a configuration that is not JSON builds no button.
+	// A configuration that is not JSON builds no button.
 	[Fact]
 	public void MalformedConfigurationBuildsNoButton() {
 		using (HomeScreenService service = Scene.Service(s => s.MalformedJson = true)) {
@@ -163,7 +163,7 @@ public class KitTests {
 		public override void OnButtonPress() { presses++; }
 	}
 
-	// Job 84: the density's texture at the anchor, fading; pressed by a finger, released by one sliding off; deaf behind the lock or faded out.
+	// The density's texture at the anchor, fading; pressed by a finger, released by one sliding off; deaf behind the lock or faded out.
 	[Theory]
 	[InlineData(132f, 100, 1f)]
 	[InlineData(200f, 150, 1.5f)]
@@ -215,7 +215,7 @@ public class KitTests {
 		EngineHost.Step();
 	}
 
-	// Jobs 85, 86: the intro, drawn white, starts the analytics with no token or app name (the Android part compiles out).
+	// The intro, drawn white, starts the analytics with no token or app name (the Android part compiles out).
 	[Fact]
 	public void IntroStartsTheAnalyticsWithoutTheAndroidSettings() {
 		Scene.Reset();

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The lake (gaps.md §5 IV): items dropped in splash and float or sink, are dragged through the water and out.
+// The lake: items dropped in splash and float or sink, are dragged through the water and out.
 public class LakeTests {
 	LakeSurface lake;
 

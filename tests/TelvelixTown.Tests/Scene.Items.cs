@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// Scenes for the items-on-surfaces jobs.
+// Scenes for the items-on-surfaces tests.
 public static partial class Scene {
 	// A surface of the room that is drawn by its own sprite, at that sorting order.
 	public static T DrawnSurface<T>(string name, float x, float y, float width, float height, int order) where T : Surface {
