@@ -58,7 +58,7 @@ public class GiftTableSurface : TabletopSurface {
 		
 		giftWrap.renderer.enabled = false;
 		
-		ParticleManager.addTransformEffect(giftWrap, "FoodTransformParticles");
+		ParticleManager.addTransformEffect(giftWrap, ParticleManager.PARTICLE_TRANSFORM_SMOKE);
 		
 		yield return new WaitForSeconds(0.2f);
 		giftWrap.renderer.enabled = true;

@@ -154,7 +154,7 @@ public class RecipeBank : MonoBehaviour
 			checkValid(dragObj.GetComponent<GeneralItem>(), restObj.GetComponent<GeneralItem>(), combinedObject.GetComponent<GeneralItem>());
 			
 			//Spawn particles where the food is created.
-			ParticleManager.addTransformEffect(combinedObject, "FoodTransformParticles");
+			ParticleManager.addTransformEffect(combinedObject, ParticleManager.PARTICLE_TRANSFORM_SMOKE);
 			
 			return combinedObject;
 		}

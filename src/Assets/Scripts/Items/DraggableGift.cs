@@ -57,7 +57,7 @@ public class DraggableGift : DraggableItem {
                 DraggableItem di = item.GetComponent<DraggableItem>();
                 di.RemoveItemFromSurface();
                 di.DropDownToNearestSurface(true, previousSurface);
-                ParticleManager.addTransformEffect(item.gameObject, "PresentOpeningParticles", Vector2.zero, di.GetSortingOrder() + 1);
+                ParticleManager.addTransformEffect(item.gameObject, ParticleManager.PARTICLE_GIFT_OPEN, Vector2.zero, di.GetSortingOrder() + 1);
                 newPos.y = di.GetBottomPos() - 0.15f;
                 previousSurface.SortItems();
             }
